@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ChangeTextureAtRuntimeData
+{
+	public int		_MaterialIndex;
+	public Texture	_Texture;
+}
