@@ -1,0 +1,183 @@
+// The player's commands, one a line: click NAME, drag NAME TO, key KEY, wait SECONDS, show, look NAME, quit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public class Commands
+{
+    private TextWriter mOut;
+
+    public Commands(TextWriter inOut)
+    {
+        mOut = inOut;
+    }
+
+    public void Run(string inLine)
+    {
+        string[] words = inLine.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        string verb = words[0].ToLowerInvariant();
+        if (verb == "quit")
+        {
+            Application.Quit();
+            return;
+        }
+        if (verb == "wait" && words.Length == 2)
+        {
+            Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+            return;
+        }
+        if (verb == "key" && words.Length == 2)
+        {
+            KeyCode key = Input.KeyFromName(words[1]);
+            Host.SetKey(key, true);
+            Host.Step();
+            Host.SetKey(key, false);
+            Host.Step();
+        }
+        else if (verb == "click" && words.Length == 2)
+        {
+            Vector3? at = ScreenPoint(words[1]);
+            if (at == null)
+                return;
+            Host.SetMouse(at.Value, false);
+            Host.Step();
+            Host.SetMouse(at.Value, true);
+            Host.Step();
+            Host.SetMouse(at.Value, false);
+            Host.Step();
+        }
+        else if (verb == "drag" && words.Length == 3)
+        {
+            Vector3? from = ScreenPoint(words[1]);
+            Vector3? to = ScreenPoint(words[2]);
+            if (from == null || to == null)
+                return;
+            Host.SetMouse(from.Value, false);
+            Host.Step();
+            const int steps = 10;
+            for (int i = 0; i <= steps; i++)
+            {
+                Host.SetMouse(Vector3.Lerp(from.Value, to.Value, (float)i / steps), true);
+                Host.Step();
+            }
+            Host.SetMouse(to.Value, false);
+            Host.Step();
+        }
+        else if (verb == "show")
+        {
+            Show();
+            return;
+        }
+        else if (verb == "look" && words.Length == 2)
+        {
+            Look(words[1]);
+            return;
+        }
+        else
+        {
+            mOut.WriteLine("commands: click NAME | drag NAME TO | key KEY | wait SECONDS | show | look NAME | quit");
+            return;
+        }
+        Settle();
+    }
+
+    // Frames run until the game waits for input (a tenth of a second at least), or a sound or animation is
+    // under way, or a second has passed.
+    public void Settle()
+    {
+        for (int i = 0; i < 50 && !Application.isQuitting; i++)
+        {
+            Host.Step();
+            if (i >= 5 && UnderWay())
+                break;
+        }
+    }
+
+    private static bool UnderWay()
+    {
+        foreach (GameObject go in Host.AllObjects())
+        {
+            if (!go.activeInHierarchy)
+                continue;
+            AudioSource a = go.audio;
+            Animation anim = go.animation;
+            if ((a != null && a.isPlaying && !a.loop) || (anim != null && anim.isPlaying))
+                return true;
+        }
+        return false;
+    }
+
+    // Where a click on NAME lands: the GameObject's screen position through the main camera.
+    private Vector3? ScreenPoint(string inName)
+    {
+        GameObject go = GameObject.Find(inName);
+        if (go == null || Camera.main == null)
+        {
+            mOut.WriteLine("nothing named " + inName + " to click");
+            return null;
+        }
+        Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+        return new Vector3(p.x, p.y, 0f);
+    }
+
+    private void Show()
+    {
+        mOut.WriteLine("level: " + (Application.loadedLevelName ?? "(none)"));
+        List<string> sounds = new List<string>();
+        foreach (GameObject go in Host.AllObjects())
+        {
+            AudioSource a = go.audio;
+            if (a != null && a.isPlaying)
+                sounds.Add(a.clip.name);
+        }
+        mOut.WriteLine("sounds: " + (sounds.Count == 0 ? "(none)" : string.Join(", ", sounds)));
+    }
+
+    private void Look(string inName)
+    {
+        GameObject go = null;
+        foreach (GameObject o in Host.AllObjects())
+        {
+            if (o.name == inName)
+            {
+                go = o;
+                break;
+            }
+        }
+        if (go == null)
+        {
+            mOut.WriteLine("nothing named " + inName);
+            return;
+        }
+        mOut.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : "inactive") + " at " + go.transform.position);
+        Renderer r = go.renderer;
+        if (r != null)
+        {
+            List<string> textures = new List<string>();
+            foreach (Material m in r.sharedMaterials)
+            {
+                Texture t = m == null ? null : m.mainTexture;
+                Texture2D t2 = t as Texture2D;
+                textures.Add(t == null ? "-" : t.name + (t2 != null && !string.IsNullOrEmpty(t2.text) ? " \"" + t2.text + "\"" : ""));
+            }
+            mOut.WriteLine("  textures: " + string.Join(", ", textures) + (r.enabled ? "" : " (hidden)"));
+        }
+        Animation anim = go.animation;
+        if (anim != null)
+        {
+            foreach (AnimationState s in anim)
+            {
+                if (s.enabled)
+                    mOut.WriteLine("  animation: " + s.name + " at " + s.time.ToString("F2", CultureInfo.InvariantCulture));
+            }
+        }
+        TextMesh tm = go.GetComponent<TextMesh>();
+        if (tm != null)
+            mOut.WriteLine("  text: " + tm.text);
+        GUIText gt = go.guiText;
+        if (gt != null)
+            mOut.WriteLine("  text: " + gt.text);
+    }
+}

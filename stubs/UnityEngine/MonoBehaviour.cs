@@ -1,0 +1,73 @@
+// Stand-in for UnityEngine.MonoBehaviour: the lifecycle messages (Awake, OnEnable, Start, Update, FixedUpdate,
+// LateUpdate, OnGUI, OnDisable, OnDestroy) are called by the frame loop in Host; coroutines run there too.
+using System;
+using System.Collections;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool mAwoken;
+        internal bool mStarted;
+        internal bool mOnEnableDone;
+
+        public bool useGUILayout = true;
+
+        public Coroutine StartCoroutine(IEnumerator inRoutine)
+        {
+            return Host.StartCoroutine(this, inRoutine, null);
+        }
+
+        public Coroutine StartCoroutine(string inMethodName)
+        {
+            return StartCoroutine(inMethodName, null);
+        }
+
+        public Coroutine StartCoroutine(string inMethodName, object inValue)
+        {
+            MethodInfo m = Host.FindMethod(GetType(), inMethodName, inValue);
+            object[] args = m.GetParameters().Length == 0 ? null : new object[] { inValue };
+            return Host.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), inMethodName);
+        }
+
+        public void StopCoroutine(string inMethodName)
+        {
+            Host.StopCoroutines(this, inMethodName);
+        }
+
+        public void StopAllCoroutines()
+        {
+            Host.StopCoroutines(this, null);
+        }
+
+        public static void print(object inMessage)
+        {
+            Debug.Log(inMessage);
+        }
+    }
+
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float mSeconds;
+
+        public WaitForSeconds(float inSeconds)
+        {
+            mSeconds = inSeconds;
+        }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour mOwner;
+        internal IEnumerator mRoutine;
+        internal string mMethodName;
+        internal bool mDone;
+        internal float mWakeTime;
+        internal Coroutine mWaitFor;
+    }
+}
