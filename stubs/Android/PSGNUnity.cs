@@ -14,8 +14,8 @@ namespace com.lordario.psgn.unity
         public static bool Paused;
         public static bool IconShown;
         public static string BillingObject;
-        public static readonly Dictionary<string, string> Properties = new Dictionary<string, string>();
-        public static readonly List<string> Actions = new List<string>();
+        public static Dictionary<string, string> Properties = new Dictionary<string, string>();
+        public static List<string> Actions = new List<string>();
 
         public static void PSGN_init(AndroidJavaObject inActivity, string inGameObject, string inCallback)
         {

@@ -32,6 +32,12 @@ namespace UnityEngine
 
         public static bool isLoadingLevel { get { return false; } }
 
+        // This machine has no network.
+        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+
+        // Where the game's run-time files (data/) are, beside the build output.
+        public static string dataPath { get { return System.IO.Path.Combine(System.AppContext.BaseDirectory, "data"); } }
+
         public static void LoadLevel(string inName)
         {
             Host.LoadLevel(inName);

@@ -39,6 +39,12 @@ namespace UnityEngine
         // Forget everything: the scene, the levels, time, input, prefs and the log (a test's fresh start).
         public static void Reset()
         {
+            foreach (GameObject go in sObjects)
+            {
+                go.mDestroyed = true;
+                foreach (Component c in go.mComponents)
+                    c.mDestroyed = true;
+            }
             sObjects.Clear();
             sBehaviours.Clear();
             sTickers.Clear();

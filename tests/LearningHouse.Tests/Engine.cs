@@ -1,4 +1,10 @@
-// Test helper: a fresh engine for each test (tests share the engine's statics, so they run one at a time).
+// Test helper: each test starts as a fresh run of the program: a fresh engine, and the statics of the game and of
+// the service stand-ins as they stood when the program started (tests share them, so they run one at a time).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -6,9 +12,49 @@ using Xunit;
 
 public abstract class EngineTest
 {
+    private static readonly List<KeyValuePair<FieldInfo, object>> sInitial = new List<KeyValuePair<FieldInfo, object>>();
+
+    static EngineTest()
+    {
+        List<Type> types = new List<Type>(typeof(UtTable).Assembly.GetTypes());
+        types.AddRange(Array.FindAll(typeof(Host).Assembly.GetTypes(), t => t.Namespace != "UnityEngine"));
+        foreach (Type t in types)
+        {
+            if (t.IsGenericTypeDefinition)
+                continue;
+            RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsLiteral && !f.IsInitOnly)
+                    sInitial.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+            }
+        }
+    }
+
     protected EngineTest()
     {
         Host.Reset();
         Host.Echo = false;
+        foreach (KeyValuePair<FieldInfo, object> kv in sInitial)
+        {
+            object v = kv.Value;
+            if (v is Array)
+                v = ((Array)v).Clone();
+            else if (v is ICollection && ((ICollection)v).Count == 0)
+                v = Activator.CreateInstance(v.GetType());
+            kv.Key.SetValue(null, v);
+        }
+    }
+
+    // Runs frames until the condition holds (at most the given seconds of game time).
+    protected static bool RunUntil(Func<bool> inCondition, float inSeconds = 10f)
+    {
+        for (int i = 0; i < inSeconds / Host.FrameTime; i++)
+        {
+            if (inCondition())
+                return true;
+            Host.Step();
+        }
+        return inCondition();
     }
 }

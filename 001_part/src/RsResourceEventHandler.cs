@@ -1,0 +1,1 @@
+public delegate void RsResourceEventHandler(string inURL, RsResourceLoadEvent inEvent, float inProgress, object inFile);

@@ -1,0 +1,61 @@
+// Stand-in for UnityEngine.AssetBundle. A bundle is a folder named like the bundle ("X.unity3d"): each text file in
+// it is a TextAsset of its name without extension; its art is listed in "art.txt", one blank placeholder a line:
+//   texture NAME [WIDTH HEIGHT]      (64x64 when no size is given)
+//   clip NAME [SECONDS]              (one second when no length is given)
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine
+{
+    public class AssetBundle : Object
+    {
+        private Dictionary<string, Object> mAssets = new Dictionary<string, Object>();
+
+        public static AssetBundle CreateFromFile(string inPath)
+        {
+            if (!Directory.Exists(inPath))
+                return null;
+            AssetBundle bundle = new AssetBundle();
+            bundle.name = Path.GetFileName(inPath);
+            foreach (string file in Directory.GetFiles(inPath))
+            {
+                string asset = Path.GetFileNameWithoutExtension(file);
+                if (Path.GetFileName(file) != "art.txt")
+                    bundle.mAssets[asset] = new TextAsset(asset, File.ReadAllText(file));
+            }
+            string art = Path.Combine(inPath, "art.txt");
+            if (File.Exists(art))
+            {
+                foreach (string line in File.ReadAllLines(art))
+                {
+                    string[] w = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (w.Length < 2)
+                        continue;
+                    if (w[0] == "texture")
+                        bundle.mAssets[w[1]] = Texture2D.Blank(w[1], w.Length > 3 ? int.Parse(w[2]) : 64, w.Length > 3 ? int.Parse(w[3]) : 64);
+                    else if (w[0] == "clip")
+                        bundle.mAssets[w[1]] = new AudioClip(w[1], w.Length > 2 ? float.Parse(w[2], CultureInfo.InvariantCulture) : 1f);
+                }
+            }
+            return bundle;
+        }
+
+        public Object Load(string inName)
+        {
+            Object asset;
+            return mAssets.TryGetValue(inName, out asset) ? asset : null;
+        }
+
+        public Object Load(string inName, Type inType)
+        {
+            Object asset = Load(inName);
+            return asset != null && inType.IsInstanceOfType(asset) ? asset : null;
+        }
+
+        public void Unload(bool inUnloadAllLoadedObjects)
+        {
+        }
+    }
+}
