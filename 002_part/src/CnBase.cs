@@ -181,7 +181,7 @@ public class CnBase : MonoBehaviour
     }
     private void OnSnEvent(SnEvent sndEvent)
     {
-        if (sndEvent.mType == SnEventType.Stopped || sndEvent.mType == SnEventType.AudioFinished)
+        if (sndEvent.mType == SnEventType.STOP || sndEvent.mType == SnEventType.END)
         {
             if (SnUtility.SafeClipCompare(sndEvent.mClip, _LongIntroVO))
             {
@@ -228,7 +228,7 @@ public class CnBase : MonoBehaviour
                 PromptDone();
             }
         }
-        else if (sndEvent.mType == SnEventType.Interrupted)
+        else if (sndEvent.mType == SnEventType.END_QUEUE)
         {
             if (SnUtility.SafeClipCompare(sndEvent.mClip, mPromptVo[mPromptVo.Length - 1]))
             {

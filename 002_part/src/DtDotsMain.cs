@@ -445,7 +445,7 @@ public class DtDotsMain : MonoBehaviour {
   
   public void OnSnEvent(SnEvent sndEvent)
   {
-    if ((sndEvent.mType == SnEventType.END) || (sndEvent.mType == SnEventType.ERROR))
+    if ((sndEvent.mType == SnEventType.END) || (sndEvent.mType == SnEventType.STOP))
     {
       if (SnUtility.SafeClipCompare(sndEvent.mClip, _LongIntroVO) || SnUtility.SafeClipCompare(sndEvent.mClip, _ShortIntroVO))
       {

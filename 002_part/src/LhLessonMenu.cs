@@ -1772,7 +1772,7 @@ public class LhLessonMenu : MonoBehaviour
 
     public void OnSnEvent(SnEvent sndEvent)
   	{
-        if (sndEvent.mType == SnEventType.FAILED || sndEvent.mType == SnEventType.FINISHED)
+        if (sndEvent.mType == SnEventType.STOP || sndEvent.mType == SnEventType.END)
   		{
   			if (SnUtility.SafeClipCompare(sndEvent.mClip, _LongIntroVO[0]))
   			{

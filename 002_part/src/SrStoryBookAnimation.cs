@@ -250,7 +250,7 @@ public class SrStoryBookAnimation : MonoBehaviour
 	protected virtual void OnSnEvent(SnEvent sndEvent)
 	{
 
-		if(SnUtility.SafeClipCompare(sndEvent.mClip, _IntroVOs[1]) && sndEvent.mType == SnEventType.PLAY_END)
+		if(SnUtility.SafeClipCompare(sndEvent.mClip, _IntroVOs[1]) && sndEvent.mType == SnEventType.END_QUEUE)
 		{
 			UtDebug.Log("intro VO ended");
 			EnableButtons();
@@ -259,8 +259,8 @@ public class SrStoryBookAnimation : MonoBehaviour
 
 		else if(SnUtility.SafeClipCompare(sndEvent.mClip, mPageData[mPageNum]._VO))
 		{
-			if(sndEvent.mType == SnEventType.SOUND_COMPLETE ||
-			   sndEvent.mType == SnEventType.INTERRUPTED)
+			if(sndEvent.mType == SnEventType.END ||
+			   sndEvent.mType == SnEventType.STOP)
 			{
 				mSpeakerButton.Stop();
 				mSpeakerButton.SetInteractive(true);

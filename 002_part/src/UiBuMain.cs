@@ -374,9 +374,9 @@ public class UiBuMain : UiInterface
 	
 	public void OnSnEvent(SnEvent sndEvent)
 	{
-		if (sndEvent.mType == SnEventType.Type_Done ||
-			sndEvent.mType == SnEventType.Type_Pause || 
-			sndEvent.mType == SnEventType.Type_Stop)
+		if (sndEvent.mType == SnEventType.END ||
+			sndEvent.mType == SnEventType.PAUSE || 
+			sndEvent.mType == SnEventType.STOP)
 		{
 			// this is what happens after an audio clip is done playing (or stopped),
 			

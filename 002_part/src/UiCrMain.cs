@@ -315,7 +315,7 @@ public class UiCrMain : UiInterface
 
 	public void  OnSnEvent (SnEvent sndEvent)
     {
-        if (sndEvent.mType == SnEventType.PLAY_END || sndEvent.mType == SnEventType.MANUAL_STOP || sndEvent.mType == SnEventType.INTERRUPTED)
+        if (sndEvent.mType == SnEventType.END || sndEvent.mType == SnEventType.STOP || sndEvent.mType == SnEventType.PAUSE)
         {
         	UtDebug.Log("soundend: "+sndEvent.mClip.name);
         	UtDebug.Log("mPlayInstructions: "+mPlayInstructions+"; mPromptId: "+mPromptId);

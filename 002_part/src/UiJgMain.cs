@@ -525,7 +525,7 @@ public class UiJgMain : UiInterface
     {
         if (SnUtility.SafeClipCompare(sndEvent.mClip, _DirectionsVO))
         {
-            if(sndEvent.mType == SnEventType.COMPLETE || sndEvent.mType == SnEventType.VOLUME_STOP)
+            if(sndEvent.mType == SnEventType.END || sndEvent.mType == SnEventType.STOP)
             {
                 mSpeakerButton.Stop();
                 mSpeakerButton.SetInteractive(true);
@@ -533,7 +533,7 @@ public class UiJgMain : UiInterface
         }
         else if(SnUtility.SafeClipCompare(sndEvent.mClip, mPuzzleCompleteVO))
         {
-            if(sndEvent.mType == SnEventType.COMPLETE)
+            if(sndEvent.mType == SnEventType.END)
             {
                 SetInteractive(false);
                 mCM.EndRound(true);

@@ -374,7 +374,7 @@ public class UiLbMain : UiInterface
             }
 
         }
-        else if (sndEvent.mType == SnEventType.CANCEL)
+        else if (sndEvent.mType == SnEventType.STOP)
         {
             if (SnUtility.SafeClipCompare(sndEvent.mClip, mLeftLabelVO))
             {

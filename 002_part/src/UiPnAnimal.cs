@@ -271,14 +271,14 @@ public class UiPnAnimal : UiInterface {
 	
 	// ---- Simple Audio Notifications ----
 	protected virtual void OnSnEvent( SnEvent sndEvent ) {
-		if (SnUtility.SafeClipCompare(sndEvent.mClip, _DirectionsVO) && sndEvent.mType == SnEventType.Ended) {
+		if (SnUtility.SafeClipCompare(sndEvent.mClip, _DirectionsVO) && sndEvent.mType == SnEventType.END_QUEUE) {
 			if (CmLessonData.pPlayTutorial) {
 				CmLessonData.pPlayTutorial = false;
 			}
 			StartQuestion();
-		} else if ((SnUtility.SafeClipCompare(sndEvent.mClip, mDisplayAreaVO) && sndEvent.mType == SnEventType.Ended) ||
+		} else if ((SnUtility.SafeClipCompare(sndEvent.mClip, mDisplayAreaVO) && sndEvent.mType == SnEventType.END_QUEUE) ||
 			((SnUtility.SafeClipCompare(sndEvent.mClip, mQuestionPromptVO) || SnUtility.SafeClipCompare(sndEvent.mClip, mDisplayAreaVO)) && 
-				sndEvent.mType == SnEventType.Paused)) {
+				sndEvent.mType == SnEventType.STOP)) {
 			if (mbStartingQuestion) {
 				mbStartingQuestion = false;
 				for (int idx = 0; idx < mAnimalTiles.Length; ++idx) {
@@ -290,10 +290,10 @@ public class UiPnAnimal : UiInterface {
 			mSpeakerButton.Stop();
 			mSpeakerButton.SetInteractive(true);
 		} else if (SnUtility.SafeClipCompare(sndEvent.mClip, mCurrentWrongVO) && 
-		           (sndEvent.mType == SnEventType.Stopped || sndEvent.mType == SnEventType.Paused)) {
+		           (sndEvent.mType == SnEventType.END || sndEvent.mType == SnEventType.STOP)) {
 			mAnimalTiles[mCurrentSelectedTileIndex].MoveToHidePosition(GetMoveToHideFastTime());
 		} else if (SnUtility.SafeClipCompare(sndEvent.mClip, mCurrentCorrectVO) && 
-			sndEvent.mType == SnEventType.Stopped) {
+			sndEvent.mType == SnEventType.END) {
 			mAnimalTiles[mCurrentSelectedTileIndex].MoveToHidePosition(GetMoveToHideFastTime());
 			
 			mAnimalTiles[mCurrentSelectedTileIndex].Deactivate();

@@ -571,8 +571,8 @@ public class UiPtMain : UiInterface
     public void OnSnEvent(SnEvent sndEvent)
     {
         if (sndEvent.mType == SnEventType.STOP
-            || sndEvent.mType == SnEventType.INTERRUPT
-            || sndEvent.mType == SnEventType.COMPLETE)
+            || sndEvent.mType == SnEventType.PAUSE
+            || sndEvent.mType == SnEventType.END)
         {
             UtDebug.Log("soundend: " + sndEvent.mClip.name);
             if (SnUtility.SafeClipCompare(sndEvent.mClip, _PromptVO))

@@ -274,8 +274,8 @@ public class UiSbMain : UiInterface
   //-----------------------------------------------------------------------------
   private void OnSnEvent( SnEvent sndEvent )
   {
-    bool bStopRandomHighLightingTiles = SnUtility.SafeClipCompare( sndEvent.mClip, _QuestionPromptVO ) && ( sndEvent.mType == SnEventType.Stop );
-    bStopRandomHighLightingTiles |= SnUtility.SafeClipCompare( sndEvent.mClip, _LetterTileData[ mCurrentAnswerIndex ].letterVO ) && ( ( sndEvent.mType == SnEventType.End ) || ( sndEvent.mType == SnEventType.Stop ) );
+    bool bStopRandomHighLightingTiles = SnUtility.SafeClipCompare( sndEvent.mClip, _QuestionPromptVO ) && ( sndEvent.mType == SnEventType.STOP );
+    bStopRandomHighLightingTiles |= SnUtility.SafeClipCompare( sndEvent.mClip, _LetterTileData[ mCurrentAnswerIndex ].letterVO ) && ( ( sndEvent.mType == SnEventType.END ) || ( sndEvent.mType == SnEventType.STOP ) );
 
     if ( bStopRandomHighLightingTiles )
     {
@@ -285,7 +285,7 @@ public class UiSbMain : UiInterface
       mSpeakerButton.Stop();
       mSpeakerButton.SetInteractive( true );
     }
-    else if (sndEvent.mType == SnEventType.End )
+    else if (sndEvent.mType == SnEventType.END )
     {
       if ( SnUtility.SafeClipCompare( sndEvent.mClip, _IntroVO ) )
       {

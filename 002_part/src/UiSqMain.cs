@@ -318,9 +318,9 @@ public class UiSqMain : UiInterface
 	
 	public void OnSnEvent( SnEvent sndEvent )
 	{
-		if( sndEvent.mType == SnEventType.COMPLETE || 
-		    sndEvent.mType == SnEventType.INTERRUPTED || 
-			sndEvent.mType == SnEventType.STOPPED)
+		if( sndEvent.mType == SnEventType.END || 
+		    sndEvent.mType == SnEventType.PAUSE || 
+			sndEvent.mType == SnEventType.STOP)
 		{
 			if( SnUtility.SafeClipCompare( sndEvent.mClip, _LongIntrosVO[0] ) ||
 			    SnUtility.SafeClipCompare( sndEvent.mClip, _LongIntrosVO[1] ) ||

@@ -1,0 +1,7 @@
+public enum SnEventType
+{
+    END,
+    END_QUEUE,
+    STOP,
+    PAUSE
+}

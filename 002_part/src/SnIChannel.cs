@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface SnIChannel
+{
+    AudioSource pAudioSource { get; }
+    void Stop();
+}

@@ -1,0 +1,4 @@
+public class SnSettings
+{
+    public bool _Loop = false;
+}
