@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class CmAnswerItem : CmDisplayArea
+{
+    public bool pbCorrect;
+}
