@@ -1,0 +1,66 @@
+using UnityEngine;
+
+// Runs the game between screens; the hub level holds one, kept across levels. RANDOM mode chains random mini-games.
+public class LhGameManager : MonoBehaviour
+{
+    public static GAME_MODE m_gameMode = GAME_MODE.NORMAL;
+    public static int m_starCount = 0;
+    public static string _AndroidFullVersionLink = "market://search?q=Learning+House";
+
+    public int _EnableDemoHatStart = 0;
+    public int _EnableDemoHatEnd = 0;
+    public string _AndroidMoreApplsLink;
+
+    private static LhGameManager mInstance = null;
+
+    public static LhGameManager pInstance
+    {
+        get { return mInstance; }
+    }
+
+    public bool pNotificationsAvailable { get; set; }
+
+    private void Awake()
+    {
+        if (mInstance != null)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        mInstance = this;
+        DontDestroyOnLoad(gameObject);
+    }
+
+    public static void SetGameMode(GAME_MODE inMode)
+    {
+        m_gameMode = inMode;
+    }
+
+    public static int getNextRandomLevel()
+    {
+        UtTable table = LhStatics.pActivityTable;
+        return table.GetValue<int>(table.GetFieldIndex("tfActivityID"), Random.Range(0, table.GetRecordCount()));
+    }
+
+    public static void startMiniGame(int inActivityID)
+    {
+        UtTable table = LhStatics.pActivityTable;
+        int row = table.FindRecord(0, table.GetFieldIndex("tfActivityID"), inActivityID);
+        CmLessonData.pSetByLessonMenu = false;
+        RsResourceManager.LoadLevel(table.GetValue<string>(table.GetFieldIndex("tfScene"), row));
+    }
+
+    public static void startRandomMiniGame()
+    {
+        startMiniGame(getNextRandomLevel());
+    }
+
+    public static void SignalMiniGameOver(bool inWon)
+    {
+        if (inWon)
+        {
+            m_starCount++;
+        }
+        startRandomMiniGame();
+    }
+}
