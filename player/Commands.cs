@@ -109,9 +109,56 @@ public class Commands
         return false;
     }
 
-    // Where a click on NAME lands: the GameObject's screen position through the main camera.
+    // The interfaces on screen: enabled, active and visible; with their menus' items after their own.
+    private static List<KeyValuePair<UiInterface, List<UiItem>>> Screens()
+    {
+        List<KeyValuePair<UiInterface, List<UiItem>>> screens = new List<KeyValuePair<UiInterface, List<UiItem>>>();
+        foreach (GameObject go in Host.AllObjects())
+        {
+            foreach (UiInterface ui in go.GetComponents<UiInterface>())
+            {
+                if (!ui.enabled || !go.activeInHierarchy || !ui._Visible)
+                    continue;
+                List<UiItem> items = new List<UiItem>(ui._Items);
+                foreach (UiMenu menu in go.GetComponents<UiMenu>())
+                {
+                    if (menu._Visible)
+                        items.AddRange(menu._Items);
+                }
+                screens.Add(new KeyValuePair<UiInterface, List<UiItem>>(ui, items));
+            }
+        }
+        return screens;
+    }
+
+    private static UiItem FindVisible(List<UiItem> inItems, string inName)
+    {
+        foreach (UiItem item in inItems)
+        {
+            if (!item.IsVisible())
+                continue;
+            if (item.GetName() == inName)
+                return item;
+            UiItem found = FindVisible(item._ChildItems, inName);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+
+    // Where a click on NAME lands: the centre of the visible UI item NAME, or else the GameObject's screen
+    // position through the main camera.
     private Vector3? ScreenPoint(string inName)
     {
+        foreach (KeyValuePair<UiInterface, List<UiItem>> screen in Screens())
+        {
+            UiItem item = FindVisible(screen.Value, inName);
+            if (item != null)
+            {
+                Rect r = item.GetScreenRect();
+                return new Vector3(r.x + r.width / 2, Screen.height - (r.y + r.height / 2), 0f);
+            }
+        }
         GameObject go = GameObject.Find(inName);
         if (go == null || Camera.main == null)
         {
@@ -125,6 +172,12 @@ public class Commands
     private void Show()
     {
         mOut.WriteLine("level: " + (Application.loadedLevelName ?? "(none)"));
+        foreach (KeyValuePair<UiInterface, List<UiItem>> screen in Screens())
+        {
+            UiInterface ui = screen.Key;
+            mOut.WriteLine(ui.gameObject.name + " (" + ui.GetType().Name + ")" + (ui._NotInteractive || ui._Disabled ? " not interactive" : ""));
+            ShowItems(screen.Value, "  ");
+        }
         List<string> sounds = new List<string>();
         foreach (GameObject go in Host.AllObjects())
         {
@@ -133,6 +186,27 @@ public class Commands
                 sounds.Add(a.clip.name);
         }
         mOut.WriteLine("sounds: " + (sounds.Count == 0 ? "(none)" : string.Join(", ", sounds)));
+    }
+
+    private void ShowItems(List<UiItem> inItems, string inIndent)
+    {
+        foreach (UiItem item in inItems)
+        {
+            if (!item.IsVisible())
+                continue;
+            string line = inIndent + item.GetName();
+            if (item.GetText().Length > 0)
+                line += " \"" + item.GetText() + "\"";
+            if (item.GetTexture() != null)
+                line += " [" + item.GetTexture().name + "]";
+            UiAnim2D anim = item as UiAnim2D;
+            if (anim != null && anim.pPlayingAnim >= 0)
+                line += " playing " + anim.pPlayingAnim;
+            if (item._Disabled)
+                line += " (disabled)";
+            mOut.WriteLine(line);
+            ShowItems(item._ChildItems, inIndent + "  ");
+        }
     }
 
     private void Look(string inName)

@@ -61,6 +61,11 @@ namespace UnityEngine
             return mGameObject.GetComponent(inClassName);
         }
 
+        public T[] GetComponents<T>() where T : Component
+        {
+            return mGameObject.GetComponents<T>();
+        }
+
         public Component GetComponentInChildren(Type inType)
         {
             return mGameObject.GetComponentInChildren(inType);

@@ -138,6 +138,11 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        public T[] GetComponents<T>() where T : Component
+        {
+            return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c);
+        }
+
         public Component GetComponentInChildren(Type inType)
         {
             foreach (Transform t in mTransform.AllInTree())

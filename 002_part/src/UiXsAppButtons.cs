@@ -1,0 +1,32 @@
+using UnityEngine;
+
+// The mini-games' toolbar (XsBtnBack, XsBtnHelp, XsBtnSpeaker, SkipBtn): a click reaches ProcessClicked on the
+// message forward object, the game.
+public class UiXsAppButtons : UiInterface
+{
+    public GameObject _MessageForwardObject;
+
+    public void SetMessageForwardObject(GameObject inObject)
+    {
+        _MessageForwardObject = inObject;
+    }
+
+    public void Disable()
+    {
+        SetDisabled(true);
+    }
+
+    public override void ProcessClicked(UiItem inItem)
+    {
+        base.ProcessClicked(inItem);
+        Forward(inItem);
+    }
+
+    public void Forward(UiItem inItem)
+    {
+        if (_MessageForwardObject != null)
+        {
+            _MessageForwardObject.SendMessage("ProcessClicked", inItem, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}
