@@ -22,6 +22,8 @@ public class UiItem
     protected UiInterface mInterface;
     [System.NonSerialized]
     private UiItem mParent;
+    [System.NonSerialized]
+    private GrBitmap mClickMask;
 
     private float mFlashInterval;
     private int mFlashCount;
@@ -186,9 +188,22 @@ public class UiItem
         return null;
     }
 
-    protected virtual bool HitsMask(Vector2 inPoint)
+    // Only the mask's opaque pixels take clicks.
+    public void SetClickMask(GrBitmap inMask)
     {
-        return true;
+        mClickMask = inMask;
+    }
+
+    private bool HitsMask(Vector2 inPoint)
+    {
+        if (mClickMask == null)
+        {
+            return true;
+        }
+        Rect r = GetScreenRect();
+        int x = (int)((inPoint.x - r.x) * mClickMask._Texture.width / r.width);
+        int y = (int)((r.yMax - inPoint.y) * mClickMask._Texture.height / r.height);
+        return mClickMask._Texture.GetPixel(x, y).a > 0.0f;
     }
 
     public void AddChildItem(UiItem inItem)

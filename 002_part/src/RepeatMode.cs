@@ -1,0 +1,4 @@
+public enum RepeatMode
+{
+    NO_REPEAT
+}
