@@ -584,13 +584,13 @@ namespace UnityEngine
                 Step();
         }
 
-        // OnMouseEnter/Over/Exit/Down/Up to the collider under the pointer, through the main camera.
+        // OnMouseEnter/Over/Exit/Down/Up to the collider under the pointer, through the main camera and its layers.
         private static void MouseMessages()
         {
             Camera cam = Camera.main;
             GameObject over = null;
             RaycastHit hit;
-            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, float.PositiveInfinity))
+            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, float.PositiveInfinity, cam.cullingMask))
                 over = hit.collider.gameObject;
             if (over != sMouseOver)
             {
