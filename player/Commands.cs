@@ -146,11 +146,13 @@ public class Commands
         return null;
     }
 
-    // Where a click on NAME lands: the centre of the visible UI item NAME, or else the GameObject's screen
+    // Where a click on NAME lands: the centre of the visible UI item NAME (the newest screen's first), or else the GameObject's screen
     // position through the main camera.
     private Vector3? ScreenPoint(string inName)
     {
-        foreach (KeyValuePair<UiInterface, List<UiItem>> screen in Screens())
+        List<KeyValuePair<UiInterface, List<UiItem>>> screens = Screens();
+        screens.Reverse();
+        foreach (KeyValuePair<UiInterface, List<UiItem>> screen in screens)
         {
             UiItem item = FindVisible(screen.Value, inName);
             if (item != null)

@@ -45,7 +45,7 @@ public class RsResourceManager : MonoBehaviour
             mLoadScreen = new GameObject("PfLoadScreen");
             DontDestroyOnLoad(mLoadScreen);
         }
-        pInstance.StartCoroutine(pInstance.LoadLevelLater(inLevel));
+        pInstance.StartLevelLoad(inLevel);
     }
 
     public static void DestroyLoadScreen()
@@ -57,11 +57,14 @@ public class RsResourceManager : MonoBehaviour
         }
     }
 
-    private IEnumerator LoadLevelLater(string inLevel)
+    private void StartLevelLoad(string inLevel)
     {
         mLevelProgress = 0.0f;
         Application.LoadLevel(inLevel);
-        yield return null;
+    }
+
+    private void OnLevelWasLoaded(int inLevel)
+    {
         mLevelProgress = null;
     }
 

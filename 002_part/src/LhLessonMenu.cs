@@ -295,6 +295,7 @@ public class LhLessonMenu : MonoBehaviour
                 EnableHatScroll();
                 mBunny.ResetFidget();
                 mTxtCount.SetText(PresentData.pInstance.Index.ToString());
+                ((UiCodeDB)GameObject.Find("PfUiCodeDB").GetComponent("UiCodeDB")).ShowReward();
             }
         }
 
@@ -432,7 +433,7 @@ public class LhLessonMenu : MonoBehaviour
             //if off the right, move to the left
             if (centerX < newPos)
             {
-                float offset = (_HatMarkerStart.transform.position.x - newPos);
+                float offset = (newPos - _HatMarkerStart.transform.position.x);
                 
                 newPos = leftX + (offset % (numIconsSpacing));
             }
@@ -1096,6 +1097,12 @@ public class LhLessonMenu : MonoBehaviour
             SnChannel.Play(_SndHatSelect, "SFX_Pool", true, gameObject);
         }
 
+        //if index exceeds, wraparound
+        if (ActIndex >= mNumActivities)
+        {
+            ActIndex -= mNumActivities;
+        }
+
         LhStatics.pActivityIndex = ActIndex;
 
         int actIdIdx = LhStatics.pActivityTable.GetFieldIndex("tfActivityID");
@@ -1108,12 +1115,6 @@ public class LhLessonMenu : MonoBehaviour
         
 
         int thumbIDx = LhStatics.pActivityTable.GetFieldIndex("tfIcon");
-
-        //if index exceeds, wraparound
-        if (ActIndex >= mNumActivities)
-        {
-            ActIndex -= mNumActivities;
-        }
 
         Texture thumbTexture = FindActThumbnailTexture(LhStatics.pActivityTable.GetValue<string>(thumbIDx, ActIndex));
 
@@ -1953,7 +1954,7 @@ public class LhLessonMenu : MonoBehaviour
         {
             Debug.LogError("Error: Activity texture not found: " + strName);
 
-            return _ActIconList[0];
+            return _ActIconListDisabled[0];
         }
         return _ActIconListDisabled[i];
     }

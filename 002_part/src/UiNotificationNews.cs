@@ -85,7 +85,10 @@ public class UiNotificationNews : UiInterface
             for (int i = 0; i < mMarketingMessageData.MarketingMessages.Length; i++)
             {
                 Texture iconTexture = (Texture)inFile;
-                mNewsItems[i].FindChildItem("IconMessage").SetTexture(iconTexture);
+                if (mMarketingMessageData.MarketingMessages[i].ImageUrl == inURL)
+                {
+                    mNewsItems[i].FindChildItem("IconMessage").SetTexture(iconTexture);
+                }
             }    
             
         }

@@ -1,6 +1,7 @@
 // The host's side of the engine stand-in (what the Unity player does around the scripts): the scene's objects,
 // the table of levels and LoadLevel, the frame loop with a fixed time step, the lifecycle messages, coroutines,
-// the input the host sets for the next frame, and the printed log of what happens.
+// the input the host sets for the next frame, and the printed log of what happens. After a level's objects wake,
+// OnLevelWasLoaded(index) goes to every behaviour.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -66,6 +67,7 @@ namespace UnityEngine
             Input.sKeysWereHeld.Clear();
             PlayerPrefs.sValues.Clear();
             Application.platform = RuntimePlatform.Android;
+            iPhoneSettings.generation = iPhoneGeneration.Unknown;
             Application.isQuitting = false;
             Application.loadedLevelName = null;
             ResetStatics?.Invoke();
@@ -107,6 +109,12 @@ namespace UnityEngine
             BeginSetUp();
             setUp();
             EndSetUp();
+            int index = new List<string>(sLevels.Keys).IndexOf(inName);
+            foreach (MonoBehaviour mb in sBehaviours.ToArray())
+            {
+                if (Runs(mb))
+                    Invoke(mb, "OnLevelWasLoaded", index, false);
+            }
         }
 
         // Objects made between these two calls wake (Awake, OnEnable) together at the end, as a loaded scene does.

@@ -15,7 +15,8 @@ namespace UnityEngine
 
     public static class iPhoneSettings
     {
-        public static iPhoneGeneration generation { get { return iPhoneGeneration.Unknown; } }
+        // The host may say which device this is; it is none of them.
+        public static iPhoneGeneration generation = iPhoneGeneration.Unknown;
     }
 
     public static class iPhoneUtils

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -32,6 +33,21 @@ public abstract class EngineTest
     }
 
     protected EngineTest()
+    {
+        Reset();
+    }
+
+    // A second run of the program: all is fresh but the PlayerPrefs, which the player keeps in a file.
+    protected void NewRun()
+    {
+        string prefs = Path.GetTempFileName();
+        PlayerPrefs.SaveFile(prefs);
+        Reset();
+        PlayerPrefs.LoadFile(prefs);
+        File.Delete(prefs);
+    }
+
+    private static void Reset()
     {
         Host.Reset();
         Host.Echo = false;
