@@ -7,5 +7,8 @@ public static class Levels
 
     public static void RegisterAll()
     {
+        Host.RegisterLevel("CnDucky", CnLevel.SetUpDucky);
+        Host.RegisterLevel("CnKite", CnLevel.SetUpKite);
+        Host.RegisterLevel("CnLadyBug", CnLevel.SetUpLadyBug);
     }
 }

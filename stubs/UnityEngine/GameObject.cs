@@ -117,12 +117,16 @@ namespace UnityEngine
             return (T)GetComponent(typeof(T));
         }
 
+        // By the name of its class or of a base class, as GetComponent(Type) finds subclasses.
         public Component GetComponent(string inClassName)
         {
             foreach (Component c in mComponents)
             {
-                if (c.GetType().Name == inClassName && !c.mDestroyed)
-                    return c;
+                for (Type t = c.GetType(); t != null && !c.mDestroyed; t = t.BaseType)
+                {
+                    if (t.Name == inClassName)
+                        return c;
+                }
             }
             return null;
         }
