@@ -8,5 +8,8 @@ public static class Levels
     public static void RegisterAll()
     {
         Host.RegisterLevel(First, HubLevel.SetUp);
+        Host.RegisterLevel("CnDucky", CnLevel.SetUpDucky);
+        Host.RegisterLevel("CnKite", CnLevel.SetUpKite);
+        Host.RegisterLevel("CnLadyBug", CnLevel.SetUpLadyBug);
     }
 }
