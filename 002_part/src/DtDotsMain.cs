@@ -350,7 +350,7 @@ public class DtDotsMain : MonoBehaviour {
       return;
     }
     
-    if (mFadedStars == mSetLength-1) {
+    if (mFadedStars == mSetLength) {
       UtDebug.Log("done fading dots");
 
       for (int idx = 0; idx < mSetLength; ++idx) {
