@@ -11,5 +11,6 @@ public static class Levels
         Host.RegisterLevel("CnDucky", CnLevel.SetUpDucky);
         Host.RegisterLevel("CnKite", CnLevel.SetUpKite);
         Host.RegisterLevel("CnLadyBug", CnLevel.SetUpLadyBug);
+        Host.RegisterLevel("DtDots", DtLevel.SetUpDots);
     }
 }
