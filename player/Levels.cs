@@ -7,5 +7,6 @@ public static class Levels
 
     public static void RegisterAll()
     {
+        Host.RegisterLevel("CrCrates", CrLevel.SetUpCrates);
     }
 }
