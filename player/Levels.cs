@@ -12,5 +12,6 @@ public static class Levels
         Host.RegisterLevel("CnKite", CnLevel.SetUpKite);
         Host.RegisterLevel("CnLadyBug", CnLevel.SetUpLadyBug);
         Host.RegisterLevel("DtDots", DtLevel.SetUpDots);
+        Host.RegisterLevel("CrCrates", CrLevel.SetUpCrates);
     }
 }
