@@ -7,5 +7,6 @@ public static class Levels
 
     public static void RegisterAll()
     {
+        Host.RegisterLevel("BuBug", BuLevel.SetUpBug);
     }
 }

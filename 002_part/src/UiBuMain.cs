@@ -359,7 +359,7 @@ public class UiBuMain : UiInterface
 			RemoveBugFromBox(theBug);
 		}
 		
-		gameObject.transform.position =  new Vector3(gameObject.transform.position.x, 15, gameObject.transform.position.z);
+		theBug.gameObject.transform.position =  new Vector3(theBug.gameObject.transform.position.x, 15, theBug.gameObject.transform.position.z);
 		
 		mToolbarInterface.SetInteractive(false);
 		mDoneButton.Disable();

@@ -157,6 +157,11 @@ namespace UnityEngine
             Translate(new Vector3(inX, inY, inZ));
         }
 
+        public void Translate(float inX, float inY, float inZ, Space inRelativeTo)
+        {
+            Translate(new Vector3(inX, inY, inZ), inRelativeTo);
+        }
+
         public void Rotate(Vector3 inEulerAngles)
         {
             Rotate(inEulerAngles, Space.Self);
@@ -191,6 +196,13 @@ namespace UnityEngine
             Vector3 dir = inWorldPosition - position;
             if (dir.sqrMagnitude > 0f)
                 rotation = Quaternion.LookRotation(dir);
+        }
+
+        public void LookAt(Vector3 inWorldPosition, Vector3 inWorldUp)
+        {
+            Vector3 dir = inWorldPosition - position;
+            if (dir.sqrMagnitude > 0f)
+                rotation = Quaternion.LookRotation(dir, inWorldUp);
         }
     }
 }
