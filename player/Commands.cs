@@ -188,6 +188,8 @@ public class Commands
                 sounds.Add(a.clip.name);
         }
         mOut.WriteLine("sounds: " + (sounds.Count == 0 ? "(none)" : string.Join(", ", sounds)));
+        foreach (string drawn in GUI.Drawn)
+            mOut.WriteLine("overlay: " + drawn.Replace("\n", " | "));
     }
 
     private void ShowItems(List<UiItem> inItems, string inIndent)
