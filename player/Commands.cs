@@ -179,6 +179,11 @@ public class Commands
             UiInterface ui = screen.Key;
             mOut.WriteLine(ui.gameObject.name + " (" + ui.GetType().Name + ")" + (ui._NotInteractive || ui._Disabled ? " not interactive" : ""));
             ShowItems(screen.Value, "  ");
+            foreach (UiMenu menu in ui.GetComponents<UiMenu>())
+            {
+                if (menu._Visible && menu.GetSelectedItem() != null)
+                    mOut.WriteLine("  selected: " + menu.GetSelectedItem().GetName());
+            }
         }
         List<string> sounds = new List<string>();
         foreach (GameObject go in Host.AllObjects())
@@ -206,6 +211,8 @@ public class Commands
                 line += " playing " + anim.pPlayingAnim;
             if (item._Disabled)
                 line += " (disabled)";
+            if (item.GetBlendColor() != Color.white)
+                line += " (dimmed)";
             mOut.WriteLine(line);
             ShowItems(item._ChildItems, inIndent + "  ");
         }

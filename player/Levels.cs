@@ -14,5 +14,6 @@ public static class Levels
         Host.RegisterLevel("DtDots", DtLevel.SetUpDots);
         Host.RegisterLevel("CrCrates", CrLevel.SetUpCrates);
         Host.RegisterLevel("BuBug", BuLevel.SetUpBug);
+        Host.RegisterLevel("SbSoundbox", SbLevel.SetUpSoundbox);
     }
 }

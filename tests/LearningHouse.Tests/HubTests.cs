@@ -88,7 +88,6 @@ public class HubTests : EngineTest
     [Fact]
     public void ATappedHatSpeaksShowsItsBoardAndCardsThenACardLoadsItsGame()
     {
-        Host.RegisterLevel("SbSoundbox", () => new GameObject("SoundboxGame"));
         ToTheHats();
         Run("click Hat04", "wait 3");
         Assert.True(Heard("VoSbSoundbox"));
@@ -115,12 +114,12 @@ public class HubTests : EngineTest
     [Fact]
     public void AMasteredLessonBringsAPresentTheDecorFlightAndAStar()
     {
+        ToTheHats();
         Host.RegisterLevel("SbSoundbox", () =>
         {
             CmLessonData.pCurMastered = true;
             RsResourceManager.LoadLevel("LearningHouse");
         });
-        ToTheHats();
         Run("click Hat04", "wait 3", "click PfLhCard01");
         Assert.True(RunUntil(() => Application.loadedLevelName == "LearningHouse" && Ui<UiCodeDB>("PfUiCodeDB")._Visible, 20f));
         Assert.True(Heard("VoLhMastered"));
