@@ -37,7 +37,8 @@ namespace UnityEngine
                 Console.WriteLine(inLine);
         }
 
-        // Forget everything: the scene, the levels, time, input, prefs and the log (a test's fresh start).
+        // Forget everything: the scene, the levels, time, input, prefs and the log; the same random draws (a test's
+        // fresh start).
         public static void Reset()
         {
             foreach (GameObject go in sObjects)
@@ -68,6 +69,7 @@ namespace UnityEngine
             PlayerPrefs.sValues.Clear();
             Application.platform = RuntimePlatform.Android;
             iPhoneSettings.generation = iPhoneGeneration.Unknown;
+            Random.InitState(0);
             Application.isQuitting = false;
             Application.loadedLevelName = null;
             ResetStatics?.Invoke();
