@@ -146,10 +146,15 @@ public class Commands
         return null;
     }
 
-    // Where a click on NAME lands: the centre of the visible UI item NAME (the newest screen's first), or else the GameObject's screen
-    // position through the main camera.
+    // Where a click on NAME lands: the point X,Y (pixels from the top-left), the centre of the visible UI item NAME (the
+    // newest screen's first), or else the GameObject's screen position through the main camera.
     private Vector3? ScreenPoint(string inName)
     {
+        string[] xy = inName.Split(',');
+        float x, y;
+        if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+            && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            return new Vector3(x, Screen.height - y, 0f);
         List<KeyValuePair<UiInterface, List<UiItem>>> screens = Screens();
         screens.Reverse();
         foreach (KeyValuePair<UiInterface, List<UiItem>> screen in screens)

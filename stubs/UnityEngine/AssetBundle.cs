@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.AssetBundle. A bundle is a folder named like the bundle ("X.unity3d"): each text file in
 // it is a TextAsset of its name without extension; its art is listed in "art.txt", one blank placeholder a line:
-//   texture NAME [WIDTH HEIGHT]      (64x64 when no size is given)
-//   clip NAME [SECONDS]              (one second when no length is given)
+//   texture NAME [WIDTH HEIGHT [X Y W H]]  (64x64 when no size is given; a shape when a rectangle is given: opaque
+//                                          in it, X Y from the top-left, transparent elsewhere)
+//   clip NAME [SECONDS]                    (one second when no length is given)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,12 +35,30 @@ namespace UnityEngine
                     if (w.Length < 2)
                         continue;
                     if (w[0] == "texture")
-                        bundle.mAssets[w[1]] = Texture2D.Blank(w[1], w.Length > 3 ? int.Parse(w[2]) : 64, w.Length > 3 ? int.Parse(w[3]) : 64);
+                    {
+                        Texture2D t = Texture2D.Blank(w[1], w.Length > 3 ? int.Parse(w[2]) : 64, w.Length > 3 ? int.Parse(w[3]) : 64);
+                        if (w.Length > 7)
+                            Shape(t, new Rect(int.Parse(w[4]), int.Parse(w[5]), int.Parse(w[6]), int.Parse(w[7])));
+                        bundle.mAssets[w[1]] = t;
+                    }
                     else if (w[0] == "clip")
                         bundle.mAssets[w[1]] = new AudioClip(w[1], w.Length > 2 ? float.Parse(w[2], CultureInfo.InvariantCulture) : 1f);
                 }
             }
             return bundle;
+        }
+
+        // Clears the pixels outside the rectangle (rows counted from the top).
+        private static void Shape(Texture2D inTexture, Rect inOpaque)
+        {
+            for (int y = 0; y < inTexture.height; y++)
+            {
+                for (int x = 0; x < inTexture.width; x++)
+                {
+                    if (!inOpaque.Contains(new Vector2(x, inTexture.height - 1 - y)))
+                        inTexture.SetPixel(x, y, Color.clear);
+                }
+            }
         }
 
         public Object Load(string inName)
