@@ -15,5 +15,6 @@ public static class Levels
         Host.RegisterLevel("CrCrates", CrLevel.SetUpCrates);
         Host.RegisterLevel("BuBug", BuLevel.SetUpBug);
         Host.RegisterLevel("SbSoundbox", SbLevel.SetUpSoundbox);
+        Host.RegisterLevel("JgJigsaw", JgLevel.SetUpJigsaw);
     }
 }
