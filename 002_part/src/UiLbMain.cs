@@ -279,7 +279,7 @@ public class UiLbMain : UiInterface
             mBottomRowItems[i] = AddItem(newItem);
             string voOfItem =
                 mContentTable.GetValue<string>(
-                    mContentTable.GetFieldIndex("tfVo" + (i+1)), mContentIndex);
+                    mContentTable.GetFieldIndex("tfVo" + (System.Array.IndexOf(mCurrentContent, shuffledContent[i]) + 1)), mContentIndex);
             mBottomRowItems[i].SetToolTipSound(
                 FindItemVO(voOfItem));
         }
