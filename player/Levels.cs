@@ -16,5 +16,6 @@ public static class Levels
         Host.RegisterLevel("BuBug", BuLevel.SetUpBug);
         Host.RegisterLevel("SbSoundbox", SbLevel.SetUpSoundbox);
         Host.RegisterLevel("JgJigsaw", JgLevel.SetUpJigsaw);
+        Host.RegisterLevel("LbLunchbox", LbLevel.SetUpLunchbox);
     }
 }
