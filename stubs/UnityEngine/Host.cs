@@ -72,11 +72,7 @@ namespace UnityEngine
             Random.InitState(0);
             Application.isQuitting = false;
             Application.loadedLevelName = null;
-            ResetStatics?.Invoke();
         }
-
-        // Engine parts (sound, screen layers) that keep statics hook here to be reset with the host.
-        public static event Action ResetStatics;
 
         public static void RegisterLevel(string inName, Action inSetUp)
         {
