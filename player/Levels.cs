@@ -13,5 +13,6 @@ public static class Levels
         Host.RegisterLevel("CnLadyBug", CnLevel.SetUpLadyBug);
         Host.RegisterLevel("DtDots", DtLevel.SetUpDots);
         Host.RegisterLevel("CrCrates", CrLevel.SetUpCrates);
+        Host.RegisterLevel("SqChest", SqLevel.SetUpChest);
     }
 }
