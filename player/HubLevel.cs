@@ -120,20 +120,12 @@ public static class HubLevel
         lm._RotationSpeed = 50f;
         lm._RotationDrag = 0.5f;
 
-        UiExitDB exitDB = Kit.Ui<UiExitDB>("PfUiExitDB");
-        exitDB._Visible = false;
-        lm._ExitDB = exitDB;
-
-        UiUpSellMenu sell = Kit.Ui<UiUpSellMenu>("PfUiUpSellMenu", Kit.Image("BkgGenericDb", "LhSellBackground", 150, 100, 500, 400),
-            Kit.Text("TxtDescription", "Get all the games!", 250, 130, 300), Kit.Image("AniAllGames", "LhAllGames", 300, 180, 200, 120),
-            Kit.With(Kit.Button("BtnBuyNow", 200, 380, 160), Label()), Kit.With(Kit.Button("BtnMaybeLater", 440, 380, 160), Label()),
-            Kit.Button("BtnDbClose", 600, 110, 40, 40));
-        sell._Visible = false;
-        sell.enabled = false;
-        UiUpSellMenuBig sellBig = Kit.Ui<UiUpSellMenuBig>("PfUiUpSellMenuBig", Kit.Button("BtnClose", 700, 20, 40, 40),
-            Kit.Button("BtnFullVersion", 250, 400, 160), Kit.Button("BtnMayBeLater", 450, 400, 160));
-        sellBig._Visible = false;
-        sellBig.enabled = false;
+        // The screens from the bottom up: a newer screen is drawn over an older one.
+        Kit.Ui<UiTitle>("PfUiTitle", Kit.Image("Splash", "LhSplash", 0, 0, 800, 600), Kit.Hidden(Kit.Text("TxtStart", "Touch to start", 320, 450)),
+            Kit.Hidden(Kit.Image("AniMagicOfLearning1", "LhMagicOfLearning1", 250, 60, 300, 100)),
+            Kit.Hidden(Kit.Image("AniMagicOfLearning2", "LhMagicOfLearning2", 250, 60, 300, 100)),
+            Kit.Hidden(Kit.Button("BtnLhMoreGames", 710, 530)), Kit.Hidden(Kit.Button("BtnLhMorePS", 620, 530)))
+            .FindItem("Splash").SetInteractive(true);
 
         UiLearningHouse toolbar = Kit.Ui<UiLearningHouse>("PfLearningHouseUi", Kit.Button("XsBtnBack", 10, 10),
             Kit.Button("BtnTutorial", 10, 80), Kit.Text("TxtCount", "0", 700, 10, 80), Kit.Button("BackBtn", 10, 150),
@@ -141,17 +133,10 @@ public static class HubLevel
             Kit.Hidden(Kit.Button("HatScrollLt", 10, 500)), Kit.Hidden(Kit.Button("HatScrollRt", 710, 500)),
             Kit.Hidden(Kit.Button("CardScrollLt", 150, 280)), Kit.Hidden(Kit.Button("CardScrollRt", 570, 280)),
             Kit.Hidden(Kit.Anim2D("AniLoading", 370, 270, 60, 60, 1f)));
-        toolbar._ExitDB = exitDB;
-        toolbar._UiSellScreen = sell;
-        toolbar._UiSellBigScreen = sellBig;
 
-        UiConnectionError netError = Kit.Ui<UiConnectionError>("PfUiConnectionError", Kit.Text("TxtTitle", "", 250, 200, 300),
-            Kit.Button("BtnOk", 360, 320));
-        netError._Visible = false;
-        netError._Learning = toolbar;
-        netError._lessonMenu = lm;
-        toolbar._NetError = netError;
-        lm._NetError = netError;
+        UiMainMenu mainMenu = Kit.Ui<UiMainMenu>("PfUiMainMenu", Kit.Button("NormalMode", 230, 200, 160, 100),
+            Kit.Button("RandomMode", 410, 200, 160, 100), Kit.Button("BtnFullVersion", 230, 340, 160), Kit.Button("News", 410, 340, 160));
+        mainMenu._Visible = false;
 
         GameObject newsObject = new GameObject("PfUiNotificationNews");
         UiNotificationNews news = Kit.Ui<UiNotificationNews>(newsObject, Kit.Button("BtnClose", 700, 20, 40, 40),
@@ -166,19 +151,6 @@ public static class HubLevel
             Kit.Button("BtnOK", 360, 380), Kit.Button("BtnClose", 640, 140, 40, 40));
         news._NewsSelObj = description;
 
-        UiMainMenu mainMenu = Kit.Ui<UiMainMenu>("PfUiMainMenu", Kit.Button("NormalMode", 230, 200, 160, 100),
-            Kit.Button("RandomMode", 410, 200, 160, 100), Kit.Button("BtnFullVersion", 230, 340, 160), Kit.Button("News", 410, 340, 160));
-        mainMenu._Visible = false;
-        mainMenu.mNotificationNews = news;
-        mainMenu._ExitDB = exitDB;
-        netError._MainMenu = mainMenu;
-
-        Kit.Ui<UiTitle>("PfUiTitle", Kit.Image("Splash", "LhSplash", 0, 0, 800, 600), Kit.Hidden(Kit.Text("TxtStart", "Touch to start", 320, 450)),
-            Kit.Hidden(Kit.Image("AniMagicOfLearning1", "LhMagicOfLearning1", 250, 60, 300, 100)),
-            Kit.Hidden(Kit.Image("AniMagicOfLearning2", "LhMagicOfLearning2", 250, 60, 300, 100)),
-            Kit.Hidden(Kit.Button("BtnLhMoreGames", 710, 530)), Kit.Hidden(Kit.Button("BtnLhMorePS", 620, 530)))
-            .FindItem("Splash").SetInteractive(true);
-
         UiCodeDB codeDB = Kit.Ui<UiCodeDB>("PfUiCodeDB", Kit.Hidden(Kit.Text("TxtJumpStarCount", "You have XX star", 250, 200, 300)),
             Kit.Hidden(Kit.Text("TxtJumpStarCongrats", "Congratulations!", 250, 160, 300)),
             Kit.Hidden(Kit.Text("TxtJumpStarMessage", "Collect more stars for a secret code!", 250, 240, 300)),
@@ -187,6 +159,36 @@ public static class HubLevel
             Kit.Hidden(Kit.Text("TxtJumpStarUnlocked", "Your secret code:", 250, 200, 300)),
             Kit.Hidden(Kit.Text("TxtJumpStarCode", "JUMPSTAR", 250, 240, 300)), Kit.Button("OKBtn", 360, 320));
         codeDB._Visible = false;
+
+        UiConnectionError netError = Kit.Ui<UiConnectionError>("PfUiConnectionError", Kit.Text("TxtTitle", "", 250, 200, 300),
+            Kit.Button("BtnOk", 360, 320));
+        netError._Visible = false;
+
+        UiUpSellMenu sell = Kit.Ui<UiUpSellMenu>("PfUiUpSellMenu", Kit.Image("BkgGenericDb", "LhSellBackground", 150, 100, 500, 400),
+            Kit.Text("TxtDescription", "Get all the games!", 250, 130, 300), Kit.Image("AniAllGames", "LhAllGames", 300, 180, 200, 120),
+            Kit.With(Kit.Button("BtnBuyNow", 200, 380, 160), Label()), Kit.With(Kit.Button("BtnMaybeLater", 440, 380, 160), Label()),
+            Kit.Button("BtnDbClose", 600, 110, 40, 40));
+        sell._Visible = false;
+        sell.enabled = false;
+        UiUpSellMenuBig sellBig = Kit.Ui<UiUpSellMenuBig>("PfUiUpSellMenuBig", Kit.Button("BtnClose", 700, 20, 40, 40),
+            Kit.Button("BtnFullVersion", 250, 400, 160), Kit.Button("BtnMayBeLater", 450, 400, 160));
+        sellBig._Visible = false;
+        sellBig.enabled = false;
+
+        UiExitDB exitDB = Kit.Ui<UiExitDB>("PfUiExitDB");
+        exitDB._Visible = false;
+
+        toolbar._ExitDB = exitDB;
+        toolbar._UiSellScreen = sell;
+        toolbar._UiSellBigScreen = sellBig;
+        toolbar._NetError = netError;
+        netError._Learning = toolbar;
+        netError._lessonMenu = lm;
+        netError._MainMenu = mainMenu;
+        lm._NetError = netError;
+        lm._ExitDB = exitDB;
+        mainMenu.mNotificationNews = news;
+        mainMenu._ExitDB = exitDB;
 
         GameObject stats = new GameObject("PfShowObjectStats");
         stats.AddComponent<ShowObjectStats>();

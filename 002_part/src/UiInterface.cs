@@ -4,7 +4,7 @@ using UnityEngine;
 // A screen of items. Its items come from the level set-up; Initialize runs when the object wakes. Each frame it
 // steps its items and reads the mouse: hover enter and exit (with the tooltip sound), ProcessMouseDown on a press
 // and ProcessClicked on a release over an item, while it is visible, interactive and enabled, no other interface
-// is exclusive and no interface took this frame's input.
+// is exclusive, no newer interface (drawn over it) has an item there and no interface took this frame's input.
 public class UiInterface : MonoBehaviour
 {
     public static UiInterface _GlobalExclusiveInt = null;
@@ -22,6 +22,7 @@ public class UiInterface : MonoBehaviour
 
     private void Awake()
     {
+        mInterfaces.RemoveAll(i => i == null);
         mInterfaces.Add(this);
         Initialize();
     }
@@ -53,7 +54,7 @@ public class UiInterface : MonoBehaviour
         {
             menu.UpdateItems(Time.deltaTime);
         }
-        UiItem over = TakesInput() ? GetMouseOverItem() : null;
+        UiItem over = TakesInput() && !Covered() ? GetMouseOverItem() : null;
         if (over != mHoverItem)
         {
             if (mHoverItem != null)
@@ -90,6 +91,20 @@ public class UiInterface : MonoBehaviour
             }
             ProcessClicked(over);
         }
+    }
+
+    // A newer interface (drawn over this one) has an item under the mouse.
+    private bool Covered()
+    {
+        for (int i = mInterfaces.IndexOf(this) + 1; i < mInterfaces.Count; i++)
+        {
+            UiInterface ui = mInterfaces[i];
+            if (ui != null && ui.enabled && ui.gameObject.activeInHierarchy && ui.TakesInput() && ui.GetMouseOverItem() != null)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     private bool TakesInput()

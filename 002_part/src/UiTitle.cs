@@ -34,7 +34,7 @@ public class UiTitle : UiInterface
 
     public override void Start()
     {
-        if (LhStatics.pLaunchedLesson == true)
+        if (LhStatics.pLaunchedLesson == true || LhGameManager.m_gameMode == GAME_MODE.RANDOM)
         {
             enabled = false;
         }

@@ -144,6 +144,7 @@ public class HubTests : EngineTest
         RsResourceManager.LoadLevel("LearningHouse");
         Assert.True(RunUntil(() => PresentData.pIsReady && PresentData.pInstance.Index == 1));
         Assert.True(Ui<UiMainMenu>("PfUiMainMenu")._Visible);
+        Assert.False(Ui<UiTitle>("PfUiTitle").enabled);
     }
 
     [Fact]

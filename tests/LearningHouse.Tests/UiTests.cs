@@ -16,11 +16,15 @@ public class UiTests : EngineTest
         public override void EndColorBlendTo(UiItem inItem) { mHeard.Add("blended:" + inItem.GetName()); }
     }
 
-    public class Marker : Screen1
+    public class Opener : Screen1
     {
+        public UiInterface mNext;
+
         public override void ProcessClicked(UiItem inItem)
         {
             base.ProcessClicked(inItem);
+            SetVisibility(false);
+            mNext.SetVisibility(true);
             MarkInputProcessed();
         }
     }
@@ -79,22 +83,25 @@ public class UiTests : EngineTest
     }
 
     [Fact]
-    public void ExclusiveAndProcessedInputKeepOtherInterfacesOut()
+    public void ExclusiveNewerAndProcessedInputKeepOtherInterfacesOut()
     {
-        Marker front = NewScreen<Marker>("Front", Button("Over", 0, 0));
-        Screen1 back = NewScreen<Screen1>("Back", Button("Under", 0, 0));
-        back.SetExclusive(front);
+        Screen1 under = NewScreen<Screen1>("Under", Button("Under", 0, 0));
+        Opener opener = NewScreen<Opener>("Opener", Button("Open", 0, 0));
+        Screen1 next = NewScreen<Screen1>("Next", Button("Next", 0, 0));
+        next._Visible = false;
+        opener.mNext = next;
+        opener.SetExclusive(under);
         Mouse(50, 25, true);
         Mouse(50, 25, false);
-        Assert.Equal(new[] { "click:Over" }, front.mHeard.FindAll(h => h.StartsWith("click")));
-        Assert.DoesNotContain("click:Under", back.mHeard);
+        Assert.Equal(new[] { "enter:Under", "down:Under", "click:Under" }, under.mHeard);
+        Assert.Empty(opener.mHeard);
 
-        back.SetExclusive(null);
+        opener.SetExclusive(null);
         Mouse(50, 25, true);
         Mouse(50, 25, false);
-        Assert.Equal(2, front.mHeard.FindAll(h => h.StartsWith("click")).Count);
-        Assert.DoesNotContain("click:Under", back.mHeard);
-        Assert.Contains("down:Under", back.mHeard);
+        Assert.Contains("click:Open", opener.mHeard);
+        Assert.DoesNotContain("click:Under", under.mHeard.GetRange(3, under.mHeard.Count - 3));
+        Assert.Empty(next.mHeard.FindAll(h => h.StartsWith("click")));
     }
 
     [Fact]
