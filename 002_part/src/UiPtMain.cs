@@ -360,6 +360,8 @@ public class UiPtMain : UiInterface
 
             if (questionStarted)
             {
+                this.mPetX = mLastProcessedPet.petId % 4;
+                this.mPetY = mLastProcessedPet.petId / 4;
                 switch (mLastDirection)
                 {
                     case "L":
