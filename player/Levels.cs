@@ -18,5 +18,6 @@ public static class Levels
         Host.RegisterLevel("JgJigsaw", JgLevel.SetUpJigsaw);
         Host.RegisterLevel("LbLunchbox", LbLevel.SetUpLunchbox);
         Host.RegisterLevel("SqChest", SqLevel.SetUpChest);
+        Host.RegisterLevel("PtToy", PtLevel.SetUpToy);
     }
 }
