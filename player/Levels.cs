@@ -17,5 +17,6 @@ public static class Levels
         Host.RegisterLevel("SbSoundbox", SbLevel.SetUpSoundbox);
         Host.RegisterLevel("JgJigsaw", JgLevel.SetUpJigsaw);
         Host.RegisterLevel("LbLunchbox", LbLevel.SetUpLunchbox);
+        Host.RegisterLevel("SrStoryRetell", SrLevel.SetUpStoryRetell);
     }
 }
