@@ -19,5 +19,6 @@ public static class Levels
         Host.RegisterLevel("LbLunchbox", LbLevel.SetUpLunchbox);
         Host.RegisterLevel("SqChest", SqLevel.SetUpChest);
         Host.RegisterLevel("PtToy", PtLevel.SetUpToy);
+        Host.RegisterLevel("SrStoryRetell", SrLevel.SetUpStoryRetell);
     }
 }
