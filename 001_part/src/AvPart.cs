@@ -443,7 +443,7 @@ public partial class AvPart
                         {
                             CommonInventoryDataItemTexture eyeTexture = pStyleItem.FindTextureByTypeName("EyesOpen");
                             CommonInventoryDataItemTexture mouthTexture = pStyleItem.FindTextureByTypeName("MouthOpen");
-                            if (eyeTexture != null && mouthTexture != null)
+                            if (eyeTexture != null || mouthTexture != null)
                             {
                                 _Offsets = new Vector3[2];
                                 if (eyeTexture != null)

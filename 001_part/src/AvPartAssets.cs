@@ -57,6 +57,7 @@ public class AvPartAssets : UnityEngine.MonoBehaviour
                     if (ssi != null)
                     {
                         ciitem = ssi.CopyTo<CommonInventoryDataItem>();
+                        ciitem.Locked = ssi.Locked;
                         _SubItems[subIdx] = ciitem;
                     }
                     else

@@ -3,6 +3,7 @@
 //   texture NAME [WIDTH HEIGHT [X Y W H]]  (64x64 when no size is given; a shape when a rectangle is given: opaque
 //                                          in it, X Y from the top-left, transparent elsewhere)
 //   clip NAME [SECONDS]                    (one second when no length is given)
+//   model NAME                             (a prefab NAME with a SkinnedMeshRenderer of mesh and material NAME)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -43,6 +44,14 @@ namespace UnityEngine
                     }
                     else if (w[0] == "clip")
                         bundle.mAssets[w[1]] = new AudioClip(w[1], w.Length > 2 ? float.Parse(w[2], CultureInfo.InvariantCulture) : 1f);
+                    else if (w[0] == "model")
+                    {
+                        GameObject prefab = Host.Prefab(w[1]);
+                        SkinnedMeshRenderer skin = prefab.AddComponent<SkinnedMeshRenderer>();
+                        skin.sharedMesh = new Mesh(w[1]);
+                        skin.sharedMaterials = new Material[] { new Material(w[1]) };
+                        bundle.mAssets[w[1]] = prefab;
+                    }
                 }
             }
             return bundle;
@@ -67,9 +76,12 @@ namespace UnityEngine
             return mAssets.TryGetValue(inName, out asset) ? asset : null;
         }
 
+        // A prefab loaded as a component type gives its component.
         public Object Load(string inName, Type inType)
         {
             Object asset = Load(inName);
+            if (asset is GameObject && typeof(Component).IsAssignableFrom(inType))
+                asset = ((GameObject)asset).GetComponent(inType);
             return asset != null && inType.IsInstanceOfType(asset) ? asset : null;
         }
 
