@@ -17,5 +17,8 @@ public static class Levels
         Host.RegisterLevel("SbSoundbox", SbLevel.SetUpSoundbox);
         Host.RegisterLevel("JgJigsaw", JgLevel.SetUpJigsaw);
         Host.RegisterLevel("LbLunchbox", LbLevel.SetUpLunchbox);
+        Host.RegisterLevel("PnBunny", PnLevel.SetUpBunny);
+        Host.RegisterLevel("PnCow", PnLevel.SetUpCow);
+        Host.RegisterLevel("PnMonkey", PnLevel.SetUpMonkey);
     }
 }
