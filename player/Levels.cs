@@ -20,5 +20,8 @@ public static class Levels
         Host.RegisterLevel("SqChest", SqLevel.SetUpChest);
         Host.RegisterLevel("PtToy", PtLevel.SetUpToy);
         Host.RegisterLevel("SrStoryRetell", SrLevel.SetUpStoryRetell);
+        Host.RegisterLevel("PnBunny", PnLevel.SetUpBunny);
+        Host.RegisterLevel("PnCow", PnLevel.SetUpCow);
+        Host.RegisterLevel("PnMonkey", PnLevel.SetUpMonkey);
     }
 }
