@@ -12,20 +12,12 @@ public class BuTests : EngineTest
 
     public BuTests()
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        LoadActivities();
         Host.RegisterLevel("LearningHouse", () => { });
         Random.InitState(7);
         LhGameManager.startMiniGame(11);
         Assert.True(RunUntil(() => Heard("VoBuPrompt") == 1));
         mGame = GameObject.Find("PfUiBuMain").GetComponent<UiBuMain>();
-    }
-
-    private static int Heard(string inClip)
-    {
-        return Host.Log.Count(l => l == "[sound] " + inClip);
     }
 
     private BuBugTypeDescription[] Wanted()

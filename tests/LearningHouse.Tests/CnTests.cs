@@ -10,11 +10,7 @@ public class CnTests : EngineTest
 
     public CnTests()
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        string table = Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml");
-        reader.LoadString(File.ReadAllText(table));
-        mActivities = LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        mActivities = LoadActivities();
         Host.RegisterLevel("LearningHouse", () => { });
     }
 

@@ -15,10 +15,7 @@ public class CrTests : EngineTest
 
     public CrTests()
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        LoadActivities();
         Host.RegisterLevel("LearningHouse", () => { });
         LhGameManager.startMiniGame(13);
         Assert.True(RunUntil(() => Host.Log.Contains("[sound] VoCrIntro")));

@@ -8,10 +8,7 @@ public class DtTests : EngineTest
 {
     public DtTests()
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        LoadActivities();
         Host.RegisterLevel("LearningHouse", () => { });
         LhGameManager.startMiniGame(10);
     }

@@ -62,6 +62,28 @@ public abstract class EngineTest
         }
     }
 
+    // The hub's activity table and every level, as the program has them when it starts a mini-game.
+    protected static UtTable LoadActivities()
+    {
+        UtTableXMLReader reader = new UtTableXMLReader();
+        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
+        LhStatics.pActivityTable = reader["tnLGActivityList"];
+        Levels.RegisterAll();
+        return LhStatics.pActivityTable;
+    }
+
+    // How many times the clip has started.
+    protected static int Heard(string inClip)
+    {
+        int count = 0;
+        foreach (string line in Host.Log)
+        {
+            if (line == "[sound] " + inClip)
+                count++;
+        }
+        return count;
+    }
+
     // Runs frames until the condition holds (at most the given seconds of game time).
     protected static bool RunUntil(Func<bool> inCondition, float inSeconds = 10f)
     {

@@ -13,10 +13,7 @@ public class JgTests : EngineTest
 
     private void Start(GAME_MODE inMode)
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        UtTable table = LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        UtTable table = LoadActivities();
         Host.RegisterLevel("LearningHouse", () => { });
         // Any next random game can load: the games not in the build yet as empty levels.
         for (int r = 0; r < table.GetRecordCount(); r++)

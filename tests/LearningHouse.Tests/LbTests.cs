@@ -19,10 +19,7 @@ public class LbTests : EngineTest
 
     private void StartGame()
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        LoadActivities();
         Host.RegisterLevel("LearningHouse", () => { });
         LhGameManager.startMiniGame(4);
         Host.Step();

@@ -15,18 +15,10 @@ public class PnTests : EngineTest
 
     private void Start(int inActivity, string inLevel)
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        LoadActivities();
         LhGameManager.startMiniGame(inActivity);
         Assert.True(RunUntil(() => Application.loadedLevelName == inLevel));
         mGame = GameObject.Find("PfUi" + inLevel).GetComponent<UiPnAnimal>();
-    }
-
-    private static int Heard(string inClip)
-    {
-        return Host.Log.Count(l => l == "[sound] " + inClip);
     }
 
     private IEnumerable<UiItem> Tiles()

@@ -13,10 +13,7 @@ public class PtTests : EngineTest
 
     public PtTests()
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        LoadActivities();
         LhGameManager.startMiniGame(14);
         Assert.True(RunUntil(() => Heard("VoPtLongIntro") == 1));
         mGame = GameObject.Find("PfUiPtMain").GetComponent<UiPtMain>();

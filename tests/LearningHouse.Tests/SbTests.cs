@@ -13,19 +13,11 @@ public class SbTests : EngineTest
 
     public SbTests()
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        LoadActivities();
         LhGameManager.startMiniGame(5);
         Assert.True(RunUntil(() => Heard("VoSbIntro") == 1));
         mGame = GameObject.Find("PfUiSbMain").GetComponent<UiSbMain>();
         mMenu = mGame.GetComponent<MenuSbLetters>();
-    }
-
-    private static int Heard(string inClip)
-    {
-        return Host.Log.Count(l => l == "[sound] " + inClip);
     }
 
     // The letter asked for, as the game logs it.

@@ -13,10 +13,7 @@ public class SqTests : EngineTest
 
     public SqTests()
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        LoadActivities();
         LhGameManager.startMiniGame(15);
         Assert.True(RunUntil(() => Host.Log.Any(l => l.StartsWith("[sound] VoSqIntro"))));
         mSq = GameObject.Find("PfUiSqMain").GetComponent<UiSqMain>();

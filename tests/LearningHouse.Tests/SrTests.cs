@@ -12,18 +12,10 @@ public class SrTests : EngineTest
 
     private void StartGame()
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Levels.RegisterAll();
+        LoadActivities();
         LhGameManager.startMiniGame(12);
         Host.Step();
         mSr = GameObject.Find("PfUiSrStoryRetellAndriod").GetComponent<UiSrStoryRetell>();
-    }
-
-    private static int Heard(string inClip)
-    {
-        return Host.Log.Count(l => l == "[sound] " + inClip);
     }
 
     private UiItem Item(string inName)
