@@ -26,9 +26,6 @@ namespace UnityEngine
         public string functionName;
         public float time;
         public string stringParameter;
-        public float floatParameter;
-        public int intParameter;
-        public Object objectReferenceParameter;
         public AnimationState animationState;
     }
 
@@ -68,7 +65,6 @@ namespace UnityEngine
         public float time;
         public WrapMode wrapMode;
         public bool enabled;
-        public float weight = 1f;
         internal bool mFresh;
 
         public string name { get { return clip.name; } }
@@ -84,7 +80,6 @@ namespace UnityEngine
     public class Animation : Behaviour, IEnumerable
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         // The clips, set by the level set-up.
         public AnimationClip[] clips = new AnimationClip[0];
@@ -118,17 +113,6 @@ namespace UnityEngine
         public IEnumerator GetEnumerator()
         {
             return new List<AnimationState>(States.Values).GetEnumerator();
-        }
-
-        public void AddClip(AnimationClip inClip, string inName)
-        {
-            States[inName] = new AnimationState { clip = inClip };
-        }
-
-        public AnimationClip GetClip(string inName)
-        {
-            AnimationState s = this[inName];
-            return s != null ? s.clip : null;
         }
 
         public bool isPlaying

@@ -30,8 +30,6 @@ namespace UnityEngine
             get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor; }
         }
 
-        public static bool isLoadingLevel { get { return false; } }
-
         // This machine has no network.
         public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
 

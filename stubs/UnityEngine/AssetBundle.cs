@@ -85,8 +85,5 @@ namespace UnityEngine
             return asset != null && inType.IsInstanceOfType(asset) ? asset : null;
         }
 
-        public void Unload(bool inUnloadAllLoadedObjects)
-        {
-        }
     }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
         public bool loop;
         public float volume = 1f;
         public bool mute;
-        public bool playOnAwake;
         public float time;
         private bool mPlaying;
 

@@ -8,7 +8,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public int cullingMask = -1;
         public float depth;
 
@@ -77,10 +76,6 @@ namespace UnityEngine
         public Vector3 origin { get { return mOrigin; } set { mOrigin = value; } }
         public Vector3 direction { get { return mDirection; } set { mDirection = value.normalized; } }
 
-        public Vector3 GetPoint(float inDistance)
-        {
-            return mOrigin + mDirection * inDistance;
-        }
     }
 
     public struct RaycastHit

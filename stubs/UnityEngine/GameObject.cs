@@ -219,12 +219,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + inMethodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string inMethodName, object inValue, SendMessageOptions inOptions)
-        {
-            foreach (Transform t in mTransform.AllInTree())
-                t.gameObject.SendMessage(inMethodName, inValue, SendMessageOptions.DontRequireReceiver);
-        }
-
         public static GameObject Find(string inName)
         {
             if (inName.Contains("/"))

@@ -44,11 +44,6 @@ namespace UnityEngine
             return inButton == 0 && !sMouseHeld && sMouseWasHeld && !sReset;
         }
 
-        public static bool GetKey(KeyCode inKey)
-        {
-            return sKeysHeld.Contains(inKey) && !sReset;
-        }
-
         public static bool GetKeyDown(KeyCode inKey)
         {
             return sKeysHeld.Contains(inKey) && !sKeysWereHeld.Contains(inKey) && !sReset;
@@ -92,9 +87,7 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return time; } }
         public static int frameCount { get; internal set; }
-        public static float timeScale = 1f;
     }
 
     public static class Screen

@@ -12,8 +12,6 @@ namespace UnityEngine
         internal bool mStarted;
         internal bool mOnEnableDone;
 
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator inRoutine)
         {
             return Host.StartCoroutine(this, inRoutine, null);
@@ -29,16 +27,6 @@ namespace UnityEngine
             MethodInfo m = Host.FindMethod(GetType(), inMethodName, inValue);
             object[] args = m.GetParameters().Length == 0 ? null : new object[] { inValue };
             return Host.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), inMethodName);
-        }
-
-        public void StopCoroutine(string inMethodName)
-        {
-            Host.StopCoroutines(this, inMethodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this, null);
         }
 
         public static void print(object inMessage)

@@ -105,15 +105,5 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static Object FindObjectOfType(Type inType)
-        {
-            foreach (Object o in FindObjectsOfTypeAll(inType))
-            {
-                GameObject go = o as GameObject ?? ((Component)o).gameObject;
-                if (go.activeInHierarchy)
-                    return o;
-            }
-            return null;
-        }
     }
 }

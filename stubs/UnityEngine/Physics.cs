@@ -37,7 +37,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public Bounds bounds { get { Bounds b = LocalBox(); return Bounds.Around(transform, b.center, b.size); } }
 

@@ -61,7 +61,6 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh;
-        public Transform[] bones = new Transform[0];
     }
 
     public class MeshFilter : Component
@@ -87,7 +86,6 @@ namespace UnityEngine
     {
         private System.Collections.Generic.Dictionary<string, Texture> mTextures = new System.Collections.Generic.Dictionary<string, Texture>();
         private System.Collections.Generic.Dictionary<string, Color> mColors = new System.Collections.Generic.Dictionary<string, Color>();
-        private System.Collections.Generic.Dictionary<string, Vector2> mOffsets = new System.Collections.Generic.Dictionary<string, Vector2>();
 
         public Material(string inName)
         {
@@ -99,7 +97,6 @@ namespace UnityEngine
             name = inSource.name;
             mTextures = new System.Collections.Generic.Dictionary<string, Texture>(inSource.mTextures);
             mColors = new System.Collections.Generic.Dictionary<string, Color>(inSource.mColors);
-            mOffsets = new System.Collections.Generic.Dictionary<string, Vector2>(inSource.mOffsets);
         }
 
         internal override Object CloneAsset()
@@ -117,12 +114,6 @@ namespace UnityEngine
         {
             get { return GetColor("_Color"); }
             set { SetColor("_Color", value); }
-        }
-
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
         }
 
         public Texture GetTexture(string inProperty)
@@ -147,21 +138,6 @@ namespace UnityEngine
             mColors[inProperty] = inColor;
         }
 
-        public Vector2 GetTextureOffset(string inProperty)
-        {
-            Vector2 v;
-            return mOffsets.TryGetValue(inProperty, out v) ? v : Vector2.zero;
-        }
-
-        public void SetTextureOffset(string inProperty, Vector2 inOffset)
-        {
-            mOffsets[inProperty] = inOffset;
-        }
-
-        public bool HasProperty(string inProperty)
-        {
-            return true;
-        }
     }
 
     public class Texture : Object
@@ -231,29 +207,9 @@ namespace UnityEngine
             return (Color[])mPixels.Clone();
         }
 
-        public Color[] GetPixels(int inX, int inY, int inWidth, int inHeight)
-        {
-            Color[] block = new Color[inWidth * inHeight];
-            for (int y = 0; y < inHeight; y++)
-            {
-                for (int x = 0; x < inWidth; x++)
-                    block[y * inWidth + x] = GetPixel(inX + x, inY + y);
-            }
-            return block;
-        }
-
         public void SetPixels(Color[] inColors)
         {
             System.Array.Copy(inColors, mPixels, mPixels.Length);
-        }
-
-        public void SetPixels(int inX, int inY, int inWidth, int inHeight, Color[] inColors)
-        {
-            for (int y = 0; y < inHeight; y++)
-            {
-                for (int x = 0; x < inWidth; x++)
-                    SetPixel(inX + x, inY + y, inColors[y * inWidth + x]);
-            }
         }
 
         public void Apply()

@@ -44,12 +44,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return mParent == null ? this : mParent.root; } }
-        public int childCount { get { return mChildren.Count; } }
-
-        public Transform GetChild(int inIndex)
-        {
-            return mChildren[inIndex];
-        }
 
         public IEnumerator GetEnumerator()
         {
@@ -85,11 +79,6 @@ namespace UnityEngine
                 cur = next;
             }
             return cur;
-        }
-
-        public Transform FindChild(string inName)
-        {
-            return Find(inName);
         }
 
         public Vector3 lossyScale
