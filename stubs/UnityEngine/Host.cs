@@ -319,7 +319,8 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                // As in Unity, a script's exception is logged and the frame goes on.
+                Print("[exception] " + e.InnerException);
             }
             return true;
         }
@@ -349,7 +350,17 @@ namespace UnityEngine
 
         private static void Advance(Coroutine inRoutine)
         {
-            if (!inRoutine.mRoutine.MoveNext())
+            bool more;
+            try
+            {
+                more = inRoutine.mRoutine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Print("[exception] " + e);
+                more = false;
+            }
+            if (!more)
             {
                 inRoutine.mDone = true;
                 sCoroutines.Remove(inRoutine);

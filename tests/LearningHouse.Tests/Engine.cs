@@ -11,7 +11,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class EngineTest
+public abstract class EngineTest : IDisposable
 {
     private static readonly List<KeyValuePair<FieldInfo, object>> sInitial = new List<KeyValuePair<FieldInfo, object>>();
 
@@ -35,6 +35,12 @@ public abstract class EngineTest
     protected EngineTest()
     {
         Reset();
+    }
+
+    // A script's exception, which the engine logs and goes on, fails the test.
+    public void Dispose()
+    {
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("[exception]"));
     }
 
     // A second run of the program: all is fresh but the PlayerPrefs, which the player keeps in a file.
