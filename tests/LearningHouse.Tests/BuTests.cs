@@ -128,13 +128,6 @@ public class BuTests : EngineTest
     [Fact]
     public void AnExtraBugOrThreeWrongTriesFailAndInRandomModeIncompleteStartsTheNextGame()
     {
-        UtTable table = LhStatics.pActivityTable;
-        for (int r = 0; r < table.GetRecordCount(); r++)
-        {
-            string scene = table.GetValue<string>(table.GetFieldIndex("tfScene"), r);
-            if (!Host.HasLevel(scene))
-                Host.RegisterLevel(scene, () => { });
-        }
         LhGameManager.SetGameMode(GAME_MODE.RANDOM);
         Answer();
         Drag(Free(b => !Wanted().Any(t => Fits(t, b))), Box()); // every type right, one bug too many

@@ -27,26 +27,6 @@ public class CrTests : EngineTest
         return mCr.FindItem(inName);
     }
 
-    private static Vector3 At(UiItem inItem)
-    {
-        Rect r = inItem.GetScreenRect();
-        return new Vector3(r.x + r.width / 2, 600 - (r.y + r.height / 2), 0);
-    }
-
-    private static void Mouse(Vector3 inAt, bool inHeld)
-    {
-        Host.SetMouse(inAt, inHeld);
-        Host.Step();
-    }
-
-    private static void Drag(UiItem inFrom, Vector3 inTo)
-    {
-        Vector3 from = At(inFrom);
-        for (int i = 0; i <= 5; i++)
-            Mouse(Vector3.Lerp(from, inTo, i / 5f), true);
-        Mouse(inTo, false);
-    }
-
     // The basket that the picture on cloud inCloud belongs to.
     private UiItem BasketOf(int inCloud)
     {
@@ -63,12 +43,6 @@ public class CrTests : EngineTest
     private UiItem OtherBasket(UiItem inBasket)
     {
         return Item(inBasket.GetName() == "BtnCrBasket1" ? "BtnCrBasket2" : "BtnCrBasket1");
-    }
-
-    private static void Click(Vector3 inAt)
-    {
-        Mouse(inAt, true);
-        Mouse(inAt, false);
     }
 
     private bool SpeakerStopped()

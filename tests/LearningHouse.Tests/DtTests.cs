@@ -20,12 +20,6 @@ public class DtTests : EngineTest
         return Host.Log.Contains("[sound] " + inClip);
     }
 
-    private static void Mouse(Vector3 inAt, bool inHeld)
-    {
-        Host.SetMouse(inAt, inHeld);
-        Host.Step();
-    }
-
     private static void Click(Vector3 inAt)
     {
         Mouse(inAt, false);
@@ -107,13 +101,6 @@ public class DtTests : EngineTest
         ClickItem(GameObject.Find("PfUiXsAppButtons").GetComponent<UiXsAppButtons>(), "XsBtnBack");
         Assert.Equal("LearningHouse", Application.loadedLevelName);
 
-        UtTable table = LhStatics.pActivityTable;
-        for (int i = 0; i < table.GetRecordCount(); i++)
-        {
-            string scene = table.GetValue<string>(table.GetFieldIndex("tfScene"), i);
-            if (!Host.HasLevel(scene))
-                Host.RegisterLevel(scene, () => { });
-        }
         LhGameManager.SetGameMode(GAME_MODE.RANDOM);
         LhGameManager.startMiniGame(10);
         Host.Step();

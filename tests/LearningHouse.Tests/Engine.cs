@@ -78,6 +78,33 @@ public abstract class EngineTest : IDisposable
         return LhStatics.pActivityTable;
     }
 
+    // The screen point (y up, as the mouse) at the middle of a UI item.
+    protected static Vector3 At(UiItem inItem)
+    {
+        Rect r = inItem.GetScreenRect();
+        return new Vector3(r.x + r.width / 2, 600 - (r.y + r.height / 2), 0);
+    }
+
+    protected static void Mouse(Vector3 inAt, bool inHeld)
+    {
+        Host.SetMouse(inAt, inHeld);
+        Host.Step();
+    }
+
+    protected static void Click(Vector3 inAt)
+    {
+        Mouse(inAt, true);
+        Mouse(inAt, false);
+    }
+
+    protected static void Drag(UiItem inFrom, Vector3 inTo)
+    {
+        Vector3 from = At(inFrom);
+        for (int i = 0; i <= 5; i++)
+            Mouse(Vector3.Lerp(from, inTo, i / 5f), true);
+        Mouse(inTo, false);
+    }
+
     // How many times the clip has started.
     protected static int Heard(string inClip)
     {

@@ -13,31 +13,12 @@ public class JgTests : EngineTest
 
     private void Start(GAME_MODE inMode)
     {
-        UtTable table = LoadActivities();
+        LoadActivities();
         Host.RegisterLevel("LearningHouse", () => { });
-        // Any next random game can load: the games not in the build yet as empty levels.
-        for (int r = 0; r < table.GetRecordCount(); r++)
-        {
-            string scene = table.GetValue<string>(table.GetFieldIndex("tfScene"), r);
-            if (!Host.HasLevel(scene))
-                Host.RegisterLevel(scene, () => { });
-        }
         LhGameManager.SetGameMode(inMode);
         LhGameManager.startMiniGame(9);
         Assert.True(RunUntil(() => Host.Log.Contains("[sound] VoJgShortIntro")));
         mJg = GameObject.Find("PfUiJgMain").GetComponent<UiJgMain>();
-    }
-
-    private static Vector3 At(UiItem inItem)
-    {
-        Rect r = inItem.GetScreenRect();
-        return new Vector3(r.x + r.width / 2, 600 - (r.y + r.height / 2), 0);
-    }
-
-    private static void Mouse(Vector3 inAt, bool inHeld)
-    {
-        Host.SetMouse(inAt, inHeld);
-        Host.Step();
     }
 
     private static void Drag(Vector3 inFrom, Vector3 inTo)

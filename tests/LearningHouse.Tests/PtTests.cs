@@ -88,13 +88,6 @@ public class PtTests : EngineTest
     [Fact]
     public void InRandomModeDoneCountsAStarAndStartsTheNextGame()
     {
-        UtTable table = LhStatics.pActivityTable;
-        for (int r = 0; r < table.GetRecordCount(); r++)
-        {
-            string scene = table.GetValue<string>(table.GetFieldIndex("tfScene"), r);
-            if (!Host.HasLevel(scene))
-                Host.RegisterLevel(scene, () => { });
-        }
         LhGameManager.SetGameMode(GAME_MODE.RANDOM);
         Click(5);
         Click(mGame.petWithPresent);

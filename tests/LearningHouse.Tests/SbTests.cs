@@ -92,13 +92,6 @@ public class SbTests : EngineTest
     [Fact]
     public void OnlyFirstTriesCountAndInRandomModeIncompleteStartsTheNextGame()
     {
-        UtTable table = LhStatics.pActivityTable;
-        for (int r = 0; r < table.GetRecordCount(); r++)
-        {
-            string scene = table.GetValue<string>(table.GetFieldIndex("tfScene"), r);
-            if (!Host.HasLevel(scene))
-                Host.RegisterLevel(scene, () => { });
-        }
         LhGameManager.SetGameMode(GAME_MODE.RANDOM);
         for (int q = 1; q <= 3; q++)
         {

@@ -35,32 +35,6 @@ public class SqTests : EngineTest
         return inSlot.FindChildItemAt(0).GetText();
     }
 
-    private static Vector3 At(UiItem inItem)
-    {
-        Rect r = inItem.GetScreenRect();
-        return new Vector3(r.x + r.width / 2, 600 - (r.y + r.height / 2), 0);
-    }
-
-    private static void Mouse(Vector3 inAt, bool inHeld)
-    {
-        Host.SetMouse(inAt, inHeld);
-        Host.Step();
-    }
-
-    private static void Drag(UiItem inFrom, Vector3 inTo)
-    {
-        Vector3 from = At(inFrom);
-        for (int i = 0; i <= 5; i++)
-            Mouse(Vector3.Lerp(from, inTo, i / 5f), true);
-        Mouse(inTo, false);
-    }
-
-    private static void Click(Vector3 inAt)
-    {
-        Mouse(inAt, true);
-        Mouse(inAt, false);
-    }
-
     // Waits for round n's prompt to end, as a child listens.
     private bool Prompted(int inRound)
     {
@@ -143,12 +117,6 @@ public class SqTests : EngineTest
         Assert.True(RunUntil(() => incomplete.IsVisible()));
         Assert.Contains("[log] CM round ends: 0 of 3 correct, mastered False", Host.Log);
 
-        UtTable table = LhStatics.pActivityTable;
-        foreach (string scene in Enumerable.Range(0, table.GetRecordCount()).Select(r => table.GetValue<string>(table.GetFieldIndex("tfScene"), r)))
-        {
-            if (!Host.HasLevel(scene))
-                Host.RegisterLevel(scene, () => { });
-        }
         int mark = Host.Log.Count;
         Click(At(incomplete.FindItem("BtnIncompleteDB")));
         Assert.True(RunUntil(() => Host.Log.Skip(mark).Any(l => l.StartsWith("[level] "))));
