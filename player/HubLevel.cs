@@ -20,6 +20,8 @@ public static class HubLevel
             manager._AndroidMoreApplsLink = "market://search?q=pub:Learning+House";
         }
 
+        // Touch first: a frame's tap reaches its listeners before the interfaces handle the same click.
+        new GameObject("PfTouchManager").AddComponent<TouchManager>();
         Camera camera = Kit.MainCamera(Vector3.zero);
         GameObject lessonMenuObject = new GameObject("PfLearningHouse");
         LhLessonMenu lm = lessonMenuObject.AddComponent<LhLessonMenu>();
@@ -127,16 +129,17 @@ public static class HubLevel
             Kit.Hidden(Kit.Button("BtnLhMoreGames", 710, 530)), Kit.Hidden(Kit.Button("BtnLhMorePS", 620, 530)))
             .FindItem("Splash").SetInteractive(true);
 
+        // The main menu before the toolbar: its Escape (the exit prompt) is judged before the toolbar's shows it.
+        UiMainMenu mainMenu = Kit.Ui<UiMainMenu>("PfUiMainMenu", Kit.Button("NormalMode", 230, 200, 160, 100),
+            Kit.Button("RandomMode", 410, 200, 160, 100), Kit.Button("BtnFullVersion", 230, 340, 160), Kit.Button("News", 410, 340, 160));
+        mainMenu._Visible = false;
+
         UiLearningHouse toolbar = Kit.Ui<UiLearningHouse>("PfLearningHouseUi", Kit.Button("XsBtnBack", 10, 10),
             Kit.Button("BtnTutorial", 10, 80), Kit.Text("TxtCount", "0", 700, 10, 80), Kit.Button("BackBtn", 10, 150),
             Kit.Button("BtnLhMoreGames", 710, 80), Kit.Button("InventoryBtn", 710, 150),
             Kit.Hidden(Kit.Button("HatScrollLt", 10, 500)), Kit.Hidden(Kit.Button("HatScrollRt", 710, 500)),
             Kit.Hidden(Kit.Button("CardScrollLt", 150, 280)), Kit.Hidden(Kit.Button("CardScrollRt", 570, 280)),
             Kit.Hidden(Kit.Anim2D("AniLoading", 370, 270, 60, 60, 1f)));
-
-        UiMainMenu mainMenu = Kit.Ui<UiMainMenu>("PfUiMainMenu", Kit.Button("NormalMode", 230, 200, 160, 100),
-            Kit.Button("RandomMode", 410, 200, 160, 100), Kit.Button("BtnFullVersion", 230, 340, 160), Kit.Button("News", 410, 340, 160));
-        mainMenu._Visible = false;
 
         GameObject newsObject = new GameObject("PfUiNotificationNews");
         UiNotificationNews news = Kit.Ui<UiNotificationNews>(newsObject, Kit.Button("BtnClose", 700, 20, 40, 40),

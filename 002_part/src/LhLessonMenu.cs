@@ -1036,7 +1036,7 @@ public class LhLessonMenu : MonoBehaviour
 	
 	public void HatHighLighted(int ActIndex, bool bForce)
 	{
-        if (mIntro)
+        if (mIntro && !bForce)
         {
             SkipIntro();
         }

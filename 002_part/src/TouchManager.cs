@@ -32,6 +32,11 @@ public class TouchManager : MonoBehaviour
         mListeners.Insert(index, new KeyValuePair<int, ITouchCallback>(inPriority, inListener));
     }
 
+    private void Awake()
+    {
+        mInstance = this;
+    }
+
     // The listeners still alive, in priority order.
     private static List<ITouchCallback> Listeners()
     {

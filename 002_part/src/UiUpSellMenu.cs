@@ -52,6 +52,7 @@ public class UiUpSellMenu : UiInterface
         }
         else if (item == mBtnDbClose)
         {
+            SnChannel.MuteAll(false);
             bYesBtnPressed = true;
             SetDisplay(false, string.Empty, string.Empty, null, string.Empty);
         }

@@ -1,4 +1,5 @@
 // The hub level as a child meets it, through the player's level set-up and commands.
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -67,6 +68,36 @@ public class HubTests : EngineTest
     }
 
     [Fact]
+    public void TheWelcomePlaysOutAndTheTutorialRunsToItsEndAndIsSaved()
+    {
+        Start();
+        Run("wait 1", "click Splash");
+        Assert.False(Heard("VoLhTutorialButton"));
+        Run("wait 2", "click NormalMode");
+        Assert.True(RunUntil(() => ProductData.TutorialComplete("LearningHouse"), 30f));
+        Assert.True(Heard("VoLhLongIntro3") && Heard("VoLhLongIntro4") && Heard("VoLhShortIntro"));
+    }
+
+    [Fact]
+    public void OneEscapeOnTheHatsIsOneStepAndTheExitPromptsXGivesTheSoundBack()
+    {
+        ToTheHats();
+        Run("key Escape");
+        Assert.True(Ui<UiMainMenu>("PfUiMainMenu")._Visible);
+        UiUpSellMenu prompt = Ui<UiUpSellMenu>("PfUiUpSellMenu");
+        Assert.False(prompt._Visible);
+        Run("key Escape");
+        Assert.True(prompt._Visible);
+        Run("click BtnDbClose");
+        Assert.False(prompt._Visible);
+        int from = Host.Log.Count;
+        Run("click NormalMode", "wait 3");
+        List<string> sounds = Host.Log.GetRange(from, Host.Log.Count - from).FindAll(l => l.StartsWith("[sound]"));
+        Assert.NotEmpty(sounds);
+        Assert.DoesNotContain(sounds, l => l.EndsWith("(muted)"));
+    }
+
+    [Fact]
     public void HatsFollowADragRightAndSpinOnAFlick()
     {
         ToTheHats();
@@ -81,7 +112,7 @@ public class HubTests : EngineTest
         float released = hat.position.x;
         Assert.InRange(released, 3f, 4.6f);
         Host.SetMouse(to, false);
-        Host.Run(0.5f);
+        Host.Run(0.1f);
         Assert.True(hat.position.x > released);
     }
 
