@@ -31,15 +31,22 @@ public class LhGameManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
+    // A random session starts with no stars won.
     public static void SetGameMode(GAME_MODE inMode)
     {
         m_gameMode = inMode;
+        if (inMode == GAME_MODE.RANDOM)
+        {
+            m_starCount = 0;
+        }
     }
 
+    // Only the games of the demo window's hats (hat i is row i).
     public static int getNextRandomLevel()
     {
         UtTable table = LhStatics.pActivityTable;
-        return table.GetValue<int>(table.GetFieldIndex("tfActivityID"), Random.Range(0, table.GetRecordCount()));
+        int row = Random.Range(mInstance._EnableDemoHatStart, mInstance._EnableDemoHatEnd + 1);
+        return table.GetValue<int>(table.GetFieldIndex("tfActivityID"), row);
     }
 
     public static void startMiniGame(int inActivityID)

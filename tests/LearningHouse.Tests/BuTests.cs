@@ -143,8 +143,8 @@ public class BuTests : EngineTest
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("[log] CM success"));
         Assert.True(Bar<UiXsIncompleteDB>()._Visible);
         Click(Bar<UiXsIncompleteDB>(), "BtnIncompleteDB");
-        Assert.True(RunUntil(() => Host.Log.Count(l => l.StartsWith("[level] ")) == 2));
-        Assert.DoesNotContain("[level] LearningHouse", Host.Log);
+        Assert.True(RunUntil(() => Host.Log.Count(l => l.StartsWith("[level] ")) == 3));
+        Assert.NotEqual("LearningHouse", Application.loadedLevelName);
     }
 
     [Fact]

@@ -108,7 +108,7 @@ public class DtTests : EngineTest
         done.Show(false);
         ClickItem(done, "BtnDoneDB");
         Assert.Equal(1, LhGameManager.m_starCount);
-        Assert.Equal(4, Host.Log.Count(l => l.StartsWith("[level] ")));
+        Assert.Equal(5, Host.Log.Count(l => l.StartsWith("[level] ")));
         Assert.NotEqual("LearningHouse", Application.loadedLevelName);
     }
 }

@@ -68,13 +68,13 @@ public abstract class EngineTest : IDisposable
         }
     }
 
-    // The hub's activity table and every level, as the program has them when it starts a mini-game.
+    // Every level, and the hub loaded until it has its activity table and game manager, as the program has them
+    // when it starts a mini-game.
     protected static UtTable LoadActivities()
     {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString(File.ReadAllText(Path.Combine(Application.dataPath, "RS_CONTENT/TbLearningActivities_DroidPS2.xml")));
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
         Levels.RegisterAll();
+        Application.LoadLevel(Levels.First);
+        Assert.True(RunUntil(() => GameObject.Find("PfLearningHouse").GetComponent<LhLessonMenu>().CanAcessMenuItems));
         return LhStatics.pActivityTable;
     }
 

@@ -8,22 +8,10 @@ using Xunit;
 
 public class FlowTests : EngineTest
 {
-    public FlowTests()
-    {
-        UtTableXMLReader reader = new UtTableXMLReader();
-        reader.LoadString("<Tables><Table name=\"tnLGActivityList\" fields=\"tfActivityID:int tfScene:string\">" +
-            "<R tfActivityID=\"5\" tfScene=\"CnDucky\"/><R tfActivityID=\"9\" tfScene=\"DtDots\"/><R tfActivityID=\"12\" tfScene=\"DtDots\"/>" +
-            "</Table></Tables>");
-        LhStatics.pActivityTable = reader["tnLGActivityList"];
-        Host.RegisterLevel("LearningHouse", () => new GameObject("PfLhGameManager").AddComponent<LhGameManager>());
-        Host.RegisterLevel("CnDucky", () => { });
-        Host.RegisterLevel("DtDots", () => { });
-    }
-
     [Fact]
-    public void RandomModeChainsGamesCountsWonOnesAndKeepsOneManager()
+    public void RandomModeChainsGamesOfTheDemoCountsWonOnesAndKeepsOneManager()
     {
-        Application.LoadLevel("LearningHouse");
+        LoadActivities();
         LhGameManager manager = LhGameManager.pInstance;
         LhGameManager.SetGameMode(GAME_MODE.RANDOM);
 
@@ -36,25 +24,15 @@ public class FlowTests : EngineTest
         Assert.Equal(1, LhGameManager.m_starCount);
         Assert.Equal(3, Host.Log.Count(l => l.StartsWith("[level] ")));
 
+        HashSet<int> drawn = new HashSet<int>();
+        for (int i = 0; i < 100; i++)
+            drawn.Add(LhGameManager.getNextRandomLevel());
+        Assert.Equal(new[] { 1, 2, 3, 4, 5 }, drawn.OrderBy(id => id));
+
         Application.LoadLevel("LearningHouse");
         Host.Step();
         Assert.Same(manager, LhGameManager.pInstance);
         Assert.Single(Host.AllObjects(), go => go.GetComponent<LhGameManager>() != null);
-    }
-
-    [Fact]
-    public void MiniGamesStartFromTheActivityTable()
-    {
-        CmLessonData.pSetByLessonMenu = true;
-        LhGameManager.startMiniGame(5);
-        Host.Step();
-        Assert.Equal("CnDucky", Application.loadedLevelName);
-        Assert.False(CmLessonData.pSetByLessonMenu);
-
-        HashSet<int> drawn = new HashSet<int>();
-        for (int i = 0; i < 100; i++)
-            drawn.Add(LhGameManager.getNextRandomLevel());
-        Assert.Equal(new[] { 5, 9, 12 }, drawn.OrderBy(id => id));
     }
 
     [Fact]

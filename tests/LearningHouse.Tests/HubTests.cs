@@ -162,20 +162,26 @@ public class HubTests : EngineTest
     }
 
     [Fact]
-    public void RandomModePlaysARandomGameAndBackBringsItsStarsHome()
+    public void RandomModePlaysADemoGameAndBackBringsHomeOnlyTheStarsOfItsOwnSession()
     {
-        foreach (string scene in new[] { "CnDucky", "CnKite", "CnLadyBug", "LbLunchbox", "SbSoundbox", "PnBunny", "PnCow", "PnMonkey", "SrStoryRetell", "JgJigsaw", "DtDots", "BuBug", "CrCrates", "PtToy", "SqChest" })
-            Host.RegisterLevel(scene, () => new GameObject("Game"));
         Start();
         Run("click Splash", "wait 2", "click RandomMode", "wait 0.2");
-        Assert.NotEqual("LearningHouse", Application.loadedLevelName);
+        Assert.Contains(Application.loadedLevelName, new[] { "CnDucky", "CnKite", "CnLadyBug", "LbLunchbox", "SbSoundbox" });
         LhGameManager.SignalMiniGameOver(true);
         Host.Run(0.2f);
-        Assert.Equal(1, LhGameManager.m_starCount);
         RsResourceManager.LoadLevel("LearningHouse");
-        Assert.True(RunUntil(() => PresentData.pIsReady && PresentData.pInstance.Index == 1));
+        Assert.True(RunUntil(() => LessonMenu.CanAcessMenuItems));
+        Assert.Equal(1, PresentData.pInstance.Index);
         Assert.True(Ui<UiMainMenu>("PfUiMainMenu")._Visible);
         Assert.False(Ui<UiTitle>("PfUiTitle").enabled);
+        Assert.True(RunUntil(() => Ui<UiLearningHouse>("PfLearningHouseUi").FindItem("TxtCount").GetText() == "1", 20f));
+
+        Run("click OKBtn", "click RandomMode", "wait 0.2");
+        Assert.NotEqual("LearningHouse", Application.loadedLevelName);
+        RsResourceManager.LoadLevel("LearningHouse");
+        Assert.True(RunUntil(() => LessonMenu.CanAcessMenuItems));
+        Assert.Equal(1, PresentData.pInstance.Index);
+        Assert.Equal(1, EngineTest.Heard("VoLhMastered"));
     }
 
     [Fact]

@@ -91,8 +91,8 @@ public class PtTests : EngineTest
         LhGameManager.SetGameMode(GAME_MODE.RANDOM);
         Click(5);
         Click(mGame.petWithPresent);
-        DoneLeadsTo(() => Host.Log.Count(l => l.StartsWith("[level] ")) == 2);
+        DoneLeadsTo(() => Host.Log.Count(l => l.StartsWith("[level] ")) == 3);
         Assert.Equal(1, LhGameManager.m_starCount);
-        Assert.DoesNotContain("[level] LearningHouse", Host.Log);
+        Assert.NotEqual("LearningHouse", Application.loadedLevelName);
     }
 }

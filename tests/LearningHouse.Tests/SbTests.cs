@@ -104,7 +104,7 @@ public class SbTests : EngineTest
         Assert.True(RunUntil(() => incomplete.IsVisible()));
         Assert.Contains("[log] CM round ends: 0 of 3 correct, mastered False", Host.Log);
         mPlayer.Run("click BtnIncompleteDB");
-        Assert.True(RunUntil(() => Host.Log.Count(l => l.StartsWith("[level] ")) == 2));
-        Assert.DoesNotContain("[level] LearningHouse", Host.Log);
+        Assert.True(RunUntil(() => Host.Log.Count(l => l.StartsWith("[level] ")) == 3));
+        Assert.NotEqual("LearningHouse", Application.loadedLevelName);
     }
 }

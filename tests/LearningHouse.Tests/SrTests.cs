@@ -36,8 +36,6 @@ public class SrTests : EngineTest
     [Fact]
     public void ARandomRoundReadsThePagesTurnedBySwipeAndButtonAddsAStarOnceAndStartsTheNextGame()
     {
-        // The first draw is the story itself: it is drawn again.
-        Random.InitState(15);
         LhGameManager.SetGameMode(GAME_MODE.RANDOM);
         StartGame();
         Assert.True(RunUntil(() => Heard("VO0") == 1));
