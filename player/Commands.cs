@@ -1,4 +1,5 @@
-// The player's commands, one a line: click NAME, drag NAME TO, key KEY, wait SECONDS, show, look NAME, quit.
+// The player's commands, one a line: click NAME, drag NAME TO, key KEY, wait SECONDS, pause, resume, show, look NAME,
+// quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -65,6 +66,10 @@ public class Commands
             Host.SetMouse(to.Value, false);
             Host.Step();
         }
+        else if (verb == "pause" || verb == "resume")
+        {
+            Host.Pause(verb == "pause");
+        }
         else if (verb == "show")
         {
             Show();
@@ -77,7 +82,7 @@ public class Commands
         }
         else
         {
-            mOut.WriteLine("commands: click NAME | drag NAME TO | key KEY | wait SECONDS | show | look NAME | quit");
+            mOut.WriteLine("commands: click NAME | drag NAME TO | key KEY | wait SECONDS | pause | resume | show | look NAME | quit");
             return;
         }
         Settle();

@@ -31,6 +31,12 @@ public class LhGameManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
+    // The app sent to the background or brought back: the social plug-in is told.
+    private void OnApplicationPause(bool inPause)
+    {
+        SocialGameNetwork.Pause(inPause);
+    }
+
     // A random session starts with no stars won.
     public static void SetGameMode(GAME_MODE inMode)
     {

@@ -31,4 +31,16 @@ public class SocialGameNetwork
             mShim.hideIcon();
         }
     }
+
+    public static void Pause(bool inPause)
+    {
+        if (inPause)
+        {
+            mShim.paused();
+        }
+        else
+        {
+            mShim.started();
+        }
+    }
 }

@@ -22,6 +22,15 @@ public class UiXsAppButtons : UiInterface
         Forward(inItem);
     }
 
+    // The app sent to the background or brought back: the game hears it as PauseGame, if it has one.
+    private void OnApplicationPause(bool inPause)
+    {
+        if (_MessageForwardObject != null)
+        {
+            _MessageForwardObject.SendMessage("PauseGame", inPause, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
     public void Forward(UiItem inItem)
     {
         if (_MessageForwardObject != null)

@@ -512,6 +512,17 @@ namespace UnityEngine
             inComponent.mDestroyed = true;
         }
 
+        // The app sent to the background (true) or brought back: OnApplicationPause to every running behaviour.
+        public static void Pause(bool inPaused)
+        {
+            Print(inPaused ? "[app] Paused" : "[app] Resumed");
+            foreach (MonoBehaviour mb in sBehaviours.ToArray())
+            {
+                if (Runs(mb))
+                    Invoke(mb, "OnApplicationPause", inPaused, false);
+            }
+        }
+
         // Host input for the frames that follow.
         public static void SetMouse(Vector3 inScreenPosition, bool inHeld)
         {

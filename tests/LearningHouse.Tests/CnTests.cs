@@ -98,6 +98,18 @@ public class CnTests : EngineTest
     }
 
     [Fact]
+    public void InTheBackgroundAnItemClickTurnsNothingAndBroughtBackItTurns()
+    {
+        CnBase game = Start("CnDucky");
+        Host.Pause(true);
+        Click(game._ItemList[0]);
+        Assert.Equal(0, CnBaseItemBehavior.pNumOpen);
+        Host.Pause(false);
+        Click(game._ItemList[0]);
+        Assert.Equal(1, CnBaseItemBehavior.pNumOpen);
+    }
+
+    [Fact]
     public void AMatchedLadyBugTurnsBeforeFlyingOffToOpenItsSquare()
     {
         CnBase game = Start("CnLadyBug");
