@@ -247,8 +247,8 @@ public class Commands
             return;
         }
         mOut.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : "inactive") + " at " + go.transform.position);
-        Renderer r = go.renderer;
-        if (r != null)
+        // Its own renderer's textures, then each child renderer's under the child's name.
+        foreach (Renderer r in go.GetComponentsInChildren<Renderer>())
         {
             List<string> textures = new List<string>();
             foreach (Material m in r.sharedMaterials)
@@ -257,7 +257,8 @@ public class Commands
                 Texture2D t2 = t as Texture2D;
                 textures.Add(t == null ? "-" : t.name + (t2 != null && !string.IsNullOrEmpty(t2.text) ? " \"" + t2.text + "\"" : ""));
             }
-            mOut.WriteLine("  textures: " + string.Join(", ", textures) + (r.enabled ? "" : " (hidden)"));
+            string owner = r.gameObject == go ? "" : r.gameObject.name + " ";
+            mOut.WriteLine("  " + owner + "textures: " + string.Join(", ", textures) + (r.enabled ? "" : " (hidden)"));
         }
         Animation anim = go.animation;
         if (anim != null)

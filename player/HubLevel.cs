@@ -193,8 +193,11 @@ public static class HubLevel
         mainMenu.mNotificationNews = news;
         mainMenu._ExitDB = exitDB;
 
-        GameObject stats = new GameObject("PfShowObjectStats");
-        stats.AddComponent<ShowObjectStats>();
+        // Kept across levels (ShowObjectStats.Awake), as the game manager is: one for the run.
+        if (GameObject.Find("PfShowObjectStats") == null)
+        {
+            new GameObject("PfShowObjectStats").AddComponent<ShowObjectStats>();
+        }
         GameObject sparkle = Kit.Obj("PfTestSparkle", Vector3.zero, null, true);
         sparkle.AddComponent<ParticleEmitter>();
         TestEmitter emitter = new GameObject("PfTestEmitter").AddComponent<TestEmitter>();

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -239,6 +240,16 @@ public class HubTests : EngineTest
         Run("click BtnOk");
         Assert.False(error._Visible);
         Assert.True(Ui<UiMainMenu>("PfUiMainMenu")._Visible);
+    }
+
+    [Fact]
+    public void TheObjectStatsOverlayCountsTheTexturesAndClipsTheLevelHolds()
+    {
+        Start();
+        Run("key 1");
+        string overlay = string.Join("\n", GUI.Drawn);
+        Assert.True(int.Parse(Regex.Match(overlay, @"Textures (\d+)").Groups[1].Value) >= 15);
+        Assert.True(int.Parse(Regex.Match(overlay, @"AudioClips (\d+)").Groups[1].Value) >= 15);
     }
 
     [Fact]
