@@ -1,7 +1,10 @@
 // The example: loads the avatar parts from the master table and from a store, prints them with their locks, loads
-// a variation and a style, swaps a mesh and saves the choice to AvatarData; then GrFog and StarSign.
+// a variation and a style, swaps a mesh and saves the choice to AvatarData; then GrFog, StarSign and the PSGN
+// plug-in's calls that the game itself doesn't make.
 //   dotnet run --project example
 using System;
+using System.Collections.Generic;
+using PSGNUnityPlugin;
 using UnityEngine;
 
 public static class Program
@@ -75,6 +78,18 @@ public static class Program
         Host.Step();
         sign.AddStar();
         Console.WriteLine("Stars: " + sign.GetNumberStars() + ", the sign shows " + ((Texture2D)signObject.renderer.material.mainTexture).text);
+
+        Console.WriteLine("-- PSGN plug-in, as the game gets it");
+        PsgnAnswers answers = new GameObject("PsgnAnswers").AddComponent<PsgnAnswers>();
+        PSGNShimInterface psgn = PSGNAndroidShim.getInstance();
+        psgn.init("PsgnAnswers", "OnAnswer");
+        psgn.setBilling("PsgnAnswers", "OnPurchased", "OnAnswer", "OnAnswer", "OnAnswer");
+        psgn.checkLicense("PsgnAnswers", "OnLicensed", "OnRefused");
+        psgn.setProperty("language", "en");
+        psgn.doAction("gameOver", PSGNUtil.CreateValuesString(new Dictionary<string, object> { { "game", "SbSoundbox" }, { "stars", 1 } }));
+        Console.WriteLine("isPSGNReady: " + psgn.isPSGNReady());
+        Host.Step();
+        Console.WriteLine("Purchases reported: " + answers.mPurchases);
     }
 
     private static bool Ready(AvPart.Variation inVariation)
@@ -124,5 +139,31 @@ public static class Program
     private static string Lock(bool inLocked)
     {
         return inLocked ? " (locked)" : "";
+    }
+}
+
+// The example's receiver of the plug-in's answers, which come back by message.
+public class PsgnAnswers : MonoBehaviour
+{
+    public int mPurchases;
+
+    private void OnAnswer(string inText)
+    {
+        Console.WriteLine("PSGN answers: " + inText);
+    }
+
+    private void OnLicensed(string inText)
+    {
+        Console.WriteLine("Licensed: " + inText);
+    }
+
+    private void OnRefused(string inText)
+    {
+        Console.WriteLine("Licence refused: " + inText);
+    }
+
+    private void OnPurchased(string inText)
+    {
+        mPurchases++;
     }
 }
