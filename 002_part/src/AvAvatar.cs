@@ -1,5 +1,11 @@
 // The avatar: where it starts in the next level.
 public class AvAvatar
 {
-    public static string pStartLocation { get; set; }
+    private static string mStartLocation;
+
+    public static string pStartLocation
+    {
+        get { return mStartLocation; }
+        set { mStartLocation = value; }
+    }
 }

@@ -44,35 +44,59 @@ public class CmContentXMLReader
         {
             case "BasicContent":
                 CmBasicContent basic = new CmBasicContent();
-                basic.pBasicList = Build(inItem, "Basic", inCount, BasicItem);
+                XmlElement[] basicNodes = Nodes(inItem, "Basic", inCount);
+                CmBasicItem[] basicItems = new CmBasicItem[basicNodes.Length];
+                for (int i = 0; i < basicItems.Length; i++)
+                {
+                    basicItems[i] = BasicItem(basicNodes[i]);
+                }
+                basic.pBasicList = basicItems;
                 basic.pNumItems = basic.pBasicList.Length;
                 return basic;
             case "MCContentOneToOne":
                 CmMCOneToOne pairs = new CmMCOneToOne();
-                pairs.pPairList = Build(inItem, "Pair", inCount, Pair);
+                XmlElement[] pairNodes = Nodes(inItem, "Pair", inCount);
+                CmPair[] pairItems = new CmPair[pairNodes.Length];
+                for (int i = 0; i < pairItems.Length; i++)
+                {
+                    pairItems[i] = Pair(pairNodes[i]);
+                }
+                pairs.pPairList = pairItems;
                 return pairs;
             case "MCContentMany":
                 CmMCManyToMany groups = new CmMCManyToMany();
-                groups.pGroupList = Build(inItem, "Group", inCount, node => Group(node, inSelection));
+                XmlElement[] groupNodes = Nodes(inItem, "Group", inCount);
+                CmQuestionItem[] groupItems = new CmQuestionItem[groupNodes.Length];
+                for (int i = 0; i < groupItems.Length; i++)
+                {
+                    groupItems[i] = Group(groupNodes[i], inSelection);
+                }
+                groups.pGroupList = groupItems;
                 return groups;
             case "SeqContent":
                 CmSeqContent sequences = new CmSeqContent();
-                sequences.pSeqList = Build(inItem, "Sequence", inCount, node => Sequence(node, (int)inSelection["MaxSeqLength"]));
+                XmlElement[] sequenceNodes = Nodes(inItem, "Sequence", inCount);
+                CmSequence[] sequenceItems = new CmSequence[sequenceNodes.Length];
+                for (int i = 0; i < sequenceItems.Length; i++)
+                {
+                    sequenceItems[i] = Sequence(sequenceNodes[i], (int)inSelection["MaxSeqLength"]);
+                }
+                sequences.pSeqList = sequenceItems;
                 return sequences;
         }
         UtDebug.LogError("Unknown content type " + inContentType);
         return null;
     }
 
-    private static T[] Build<T>(XmlElement inItem, string inName, int inCount, Func<XmlElement, T> inBuild)
+    private static XmlElement[] Nodes(XmlElement inItem, string inName, int inCount)
     {
         XmlNodeList nodes = inItem.SelectNodes(inName);
-        T[] built = new T[Math.Min(inCount, nodes.Count)];
-        for (int i = 0; i < built.Length; i++)
+        XmlElement[] picked = new XmlElement[Math.Min(inCount, nodes.Count)];
+        for (int i = 0; i < picked.Length; i++)
         {
-            built[i] = inBuild((XmlElement)nodes[i]);
+            picked[i] = (XmlElement)nodes[i];
         }
-        return built;
+        return picked;
     }
 
     private CmBasicItem BasicItem(XmlElement inNode)

@@ -12,13 +12,18 @@ public class LhGameManager : MonoBehaviour
     public string _AndroidMoreApplsLink;
 
     private static LhGameManager mInstance = null;
+    private bool mNotificationsAvailable;
 
     public static LhGameManager pInstance
     {
         get { return mInstance; }
     }
 
-    public bool pNotificationsAvailable { get; set; }
+    public bool pNotificationsAvailable
+    {
+        get { return mNotificationsAvailable; }
+        set { mNotificationsAvailable = value; }
+    }
 
     private void Awake()
     {

@@ -3,7 +3,13 @@ using UnityEngine;
 // The lessons the child has mastered, kept in PlayerPrefs.
 public class MasteryData
 {
-    public static bool pIsReady { get; private set; }
+    private static bool mIsReady;
+
+    public static bool pIsReady
+    {
+        get { return mIsReady; }
+        private set { mIsReady = value; }
+    }
 
     public static void Init()
     {

@@ -3,8 +3,19 @@ using UnityEngine;
 // A card an animal holds up: its picture and its voice.
 public class PnAnimalContentAsset
 {
-    public Texture pTexture { get; private set; }
-    public AudioClip pVO { get; private set; }
+    private Texture mTexture;
+    private AudioClip mVO;
+
+    public Texture pTexture
+    {
+        get { return mTexture; }
+        private set { mTexture = value; }
+    }
+    public AudioClip pVO
+    {
+        get { return mVO; }
+        private set { mVO = value; }
+    }
 
     public PnAnimalContentAsset(Texture inTexture, AudioClip inVO)
     {

@@ -3,8 +3,19 @@ using UnityEngine;
 // The child's present (star) count, kept in PlayerPrefs.
 public class PresentData
 {
-    public static bool pIsReady { get; private set; }
-    public static PresentData pInstance { get; private set; }
+    private static bool mIsReady;
+    private static PresentData mInstance;
+
+    public static bool pIsReady
+    {
+        get { return mIsReady; }
+        private set { mIsReady = value; }
+    }
+    public static PresentData pInstance
+    {
+        get { return mInstance; }
+        private set { mInstance = value; }
+    }
 
     public int Index;
 

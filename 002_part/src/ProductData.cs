@@ -3,7 +3,13 @@ using UnityEngine;
 // The tutorials the child has been through, kept in PlayerPrefs.
 public class ProductData
 {
-    public static bool pIsReady { get; private set; }
+    private static bool mIsReady;
+
+    public static bool pIsReady
+    {
+        get { return mIsReady; }
+        private set { mIsReady = value; }
+    }
 
     public static void Init()
     {

@@ -40,8 +40,22 @@ public class TouchManager : MonoBehaviour
     // The listeners still alive, in priority order.
     private static List<ITouchCallback> Listeners()
     {
-        mListeners.RemoveAll(l => l.Value is Object && (Object)l.Value == null);
-        return mListeners.ConvertAll(l => l.Value);
+        List<ITouchCallback> listeners = new List<ITouchCallback>();
+        int index = 0;
+        while (index < mListeners.Count)
+        {
+            ITouchCallback listener = mListeners[index].Value;
+            if (listener is Object && (Object)listener == null)
+            {
+                mListeners.RemoveAt(index);
+            }
+            else
+            {
+                listeners.Add(listener);
+                index++;
+            }
+        }
+        return listeners;
     }
 
     private void Update()
@@ -82,7 +96,18 @@ public class TouchManager : MonoBehaviour
             Released(pos);
         }
         mTrail.Add(new KeyValuePair<float, Vector2>(Time.time, pos));
-        mTrail.RemoveAll(t => t.Key < Time.time - FLICK_WINDOW);
+        int index = 0;
+        while (index < mTrail.Count)
+        {
+            if (mTrail[index].Key < Time.time - FLICK_WINDOW)
+            {
+                mTrail.RemoveAt(index);
+            }
+            else
+            {
+                index++;
+            }
+        }
     }
 
     private void Released(Vector2 inPos)

@@ -759,7 +759,8 @@ public class UiCrMain : UiInterface
 			SnChannel.Play(_CorrectSFX, "SFX_Pool", true , this.gameObject);
 			SnChannel.Play(_WinVO, "VO_Pool", true , this.gameObject);
 			StopHighlight();
-			(mHighlightItem = GetMouseOverItem()).SetTexture(_BasketTextures[0]);
+			mHighlightItem = GetMouseOverItem();
+			mHighlightItem.SetTexture(_BasketTextures[0]);
 		}else
 		{
 			mCM.SetResultFailure(mContent.pGroupList[0].pAnswerList[0].pRK);
@@ -767,7 +768,8 @@ public class UiCrMain : UiInterface
 			int vo = UnityEngine.Random.Range(0, _LoseVOs.Length);
 			SnChannel.Play(_LoseVOs[vo], "VO_Pool", true , this.gameObject);
 			StopHighlight();
-			(mHighlightItem = GetMouseOverItem()).SetTexture(_BasketTextures[3]);
+			mHighlightItem = GetMouseOverItem();
+			mHighlightItem.SetTexture(_BasketTextures[3]);
 		}
 		if (mAnsweredQuestions == 4)
 		{

@@ -22,7 +22,7 @@ public class UiInterface : MonoBehaviour
 
     private void Awake()
     {
-        mInterfaces.RemoveAll(i => i == null);
+        RemoveDestroyedInterfaces();
         mInterfaces.Add(this);
         Initialize();
     }
@@ -276,7 +276,7 @@ public class UiInterface : MonoBehaviour
     // The item under the mouse in any interface on screen.
     public static UiItem GetGlobalMouseOverItem()
     {
-        mInterfaces.RemoveAll(i => i == null);
+        RemoveDestroyedInterfaces();
         foreach (UiInterface ui in mInterfaces)
         {
             if (ui.enabled && ui.gameObject.activeInHierarchy && ui._Visible)
@@ -289,6 +289,22 @@ public class UiInterface : MonoBehaviour
             }
         }
         return null;
+    }
+
+    private static void RemoveDestroyedInterfaces()
+    {
+        int index = 0;
+        while (index < mInterfaces.Count)
+        {
+            if (mInterfaces[index] == null)
+            {
+                mInterfaces.RemoveAt(index);
+            }
+            else
+            {
+                index++;
+            }
+        }
     }
 
     // No other interface takes this frame's click.

@@ -128,12 +128,6 @@ namespace UnityEngine
             }
         }
 
-        public bool IsPlaying(string inName)
-        {
-            AnimationState s = this[inName];
-            return s != null && s.enabled;
-        }
-
         public bool Play()
         {
             return clip != null && Play(clip.name);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject: components, activity (Unity 4: activeSelf and activeInHierarchy),
+// Stand-in for UnityEngine.GameObject: components, activity (active and activeInHierarchy),
 // Find by name or path among active objects, and SendMessage to public or non-public methods.
 using System;
 using System.Collections.Generic;
@@ -48,8 +48,6 @@ namespace UnityEngine
 
         public Transform transform { get { return mTransform; } }
         public GameObject gameObject { get { return this; } }
-
-        public bool activeSelf { get { return mActiveSelf; } }
 
         public bool activeInHierarchy
         {

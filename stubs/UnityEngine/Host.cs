@@ -315,7 +315,7 @@ namespace UnityEngine
             {
                 object result = m.Invoke(inTarget, args);
                 if (result is IEnumerator && inTarget is MonoBehaviour)
-                    StartCoroutine((MonoBehaviour)inTarget, (IEnumerator)result, inName);
+                    StartCoroutine((MonoBehaviour)inTarget, (IEnumerator)result);
             }
             catch (TargetInvocationException e)
             {
@@ -325,27 +325,14 @@ namespace UnityEngine
             return true;
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour inOwner, IEnumerator inRoutine, string inMethodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour inOwner, IEnumerator inRoutine)
         {
             Coroutine c = new Coroutine();
             c.mOwner = inOwner;
             c.mRoutine = inRoutine;
-            c.mMethodName = inMethodName;
             sCoroutines.Add(c);
             Advance(c);
             return c;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour inOwner, string inMethodName)
-        {
-            foreach (Coroutine c in sCoroutines.ToArray())
-            {
-                if (c.mOwner == inOwner && (inMethodName == null || c.mMethodName == inMethodName))
-                {
-                    c.mDone = true;
-                    sCoroutines.Remove(c);
-                }
-            }
         }
 
         private static void Advance(Coroutine inRoutine)
@@ -374,7 +361,7 @@ namespace UnityEngine
             else if (y is Coroutine)
                 inRoutine.mWaitFor = (Coroutine)y;
             else if (y is IEnumerator)
-                inRoutine.mWaitFor = StartCoroutine(inRoutine.mOwner, (IEnumerator)y, null);
+                inRoutine.mWaitFor = StartCoroutine(inRoutine.mOwner, (IEnumerator)y);
         }
 
         public static Object Instantiate(Object inOriginal, Vector3? inPosition, Quaternion? inRotation)

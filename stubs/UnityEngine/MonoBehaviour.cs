@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator inRoutine)
         {
-            return Host.StartCoroutine(this, inRoutine, null);
+            return Host.StartCoroutine(this, inRoutine);
         }
 
         public Coroutine StartCoroutine(string inMethodName)
@@ -26,12 +26,7 @@ namespace UnityEngine
         {
             MethodInfo m = Host.FindMethod(GetType(), inMethodName, inValue);
             object[] args = m.GetParameters().Length == 0 ? null : new object[] { inValue };
-            return Host.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), inMethodName);
-        }
-
-        public static void print(object inMessage)
-        {
-            Debug.Log(inMessage);
+            return Host.StartCoroutine(this, (IEnumerator)m.Invoke(this, args));
         }
     }
 
@@ -53,7 +48,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour mOwner;
         internal IEnumerator mRoutine;
-        internal string mMethodName;
         internal bool mDone;
         internal float mWakeTime;
         internal Coroutine mWaitFor;

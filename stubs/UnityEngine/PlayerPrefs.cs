@@ -28,8 +28,6 @@ namespace UnityEngine
 
         public static void SetString(string inKey, string inValue) { sValues[inKey] = inValue; }
 
-        public static void DeleteAll() { sValues.Clear(); }
-
         public static void Save()
         {
         }

@@ -13,7 +13,6 @@ public class BuTests : EngineTest
     public BuTests()
     {
         LoadActivities();
-        Host.RegisterLevel("LearningHouse", () => { });
         Random.InitState(7);
         LhGameManager.startMiniGame(11);
         Assert.True(RunUntil(() => Heard("VoBuPrompt") == 1));
@@ -45,18 +44,12 @@ public class BuTests : EngineTest
         return found;
     }
 
-    private static void Mouse(Vector3 inWorld, bool inHeld)
-    {
-        Host.SetMouse(Camera.main.WorldToScreenPoint(inWorld), inHeld);
-        Host.Step();
-    }
-
     private static void Drag(BuBugBehavior inBug, Vector3 inTo)
     {
-        Mouse(inBug.transform.position, true);
+        Mouse(OnScreen(inBug.transform.position), true);
         Assert.Same(inBug, BuBugBehavior.mDragItem);
-        Mouse(inTo, true);
-        Mouse(inTo, false);
+        Mouse(OnScreen(inTo), true);
+        Mouse(OnScreen(inTo), false);
     }
 
     private static T Bar<T>() where T : Component
@@ -67,16 +60,6 @@ public class BuTests : EngineTest
     private static Vector3 Box()
     {
         return GameObject.Find("BuBox").transform.position;
-    }
-
-    private static void Click(UiInterface inScreen, string inItem)
-    {
-        Rect r = inScreen.FindItem(inItem).GetScreenRect();
-        Vector3 at = new Vector3(r.x + r.width / 2, 600 - (r.y + r.height / 2), 0);
-        Host.SetMouse(at, true);
-        Host.Step();
-        Host.SetMouse(at, false);
-        Host.Step();
     }
 
     // The notepad's request, read, and its bugs put in the box.
@@ -93,7 +76,7 @@ public class BuTests : EngineTest
 
     private void Done()
     {
-        Click(mGame, "BtnBuDone");
+        Click(At(mGame.FindItem("BtnBuDone")));
         Assert.True(RunUntil(() => !mGame.IsClickShieldEnabled() || Bar<UiXsDoneDB>()._Visible || Bar<UiXsIncompleteDB>()._Visible));
     }
 
@@ -121,7 +104,7 @@ public class BuTests : EngineTest
         Assert.Equal(3, Heard("VoBuPrompt"));
         Assert.Equal(3, Heard("SfxBuCorrect"));
         Assert.True(Bar<UiXsDoneDB>()._Visible);
-        Click(Bar<UiXsDoneDB>(), "BtnDoneDB");
+        Click(At(Bar<UiXsDoneDB>().FindItem("BtnDoneDB")));
         Assert.True(RunUntil(() => Application.loadedLevelName == "LearningHouse"));
     }
 
@@ -142,7 +125,7 @@ public class BuTests : EngineTest
 
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("[log] CM success"));
         Assert.True(Bar<UiXsIncompleteDB>()._Visible);
-        Click(Bar<UiXsIncompleteDB>(), "BtnIncompleteDB");
+        Click(At(Bar<UiXsIncompleteDB>().FindItem("BtnIncompleteDB")));
         Assert.True(RunUntil(() => Host.Log.Count(l => l.StartsWith("[level] ")) == 3));
         Assert.NotEqual("LearningHouse", Application.loadedLevelName);
     }
@@ -150,7 +133,7 @@ public class BuTests : EngineTest
     [Fact]
     public void BackLeadsToTheHubDuringARequest()
     {
-        Click(Bar<UiXsAppButtons>(), "XsBtnBack");
+        Click(At(Bar<UiXsAppButtons>().FindItem("XsBtnBack")));
         Assert.True(RunUntil(() => Application.loadedLevelName == "LearningHouse"));
     }
 }

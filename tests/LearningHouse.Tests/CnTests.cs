@@ -11,7 +11,6 @@ public class CnTests : EngineTest
     public CnTests()
     {
         mActivities = LoadActivities();
-        Host.RegisterLevel("LearningHouse", () => { });
     }
 
     private int ActivityOf(string inScene)
@@ -34,19 +33,9 @@ public class CnTests : EngineTest
         return (CnBase)GameObject.Find(inScene).GetComponent(inScene);
     }
 
-    private static void Click(Vector3 inScreen)
-    {
-        Host.SetMouse(inScreen, false);
-        Host.Step();
-        Host.SetMouse(inScreen, true);
-        Host.Step();
-        Host.SetMouse(inScreen, false);
-        Host.Step();
-    }
-
     private static void Click(GameObject inItem)
     {
-        Click(Camera.main.WorldToScreenPoint(inItem.transform.position));
+        Click(OnScreen(inItem.transform.position));
     }
 
     private static CnBaseItemBehavior Item(GameObject inItem)
@@ -65,7 +54,7 @@ public class CnTests : EngineTest
             Click(pair.First());
             Assert.True(RunUntil(() => Host.Log.Contains("[sound] " + Item(pair.First()).GetVO().name)));
             Click(pair.Last());
-            Assert.True(RunUntil(() => !pair.First().activeSelf && !pair.Last().activeSelf));
+            Assert.True(RunUntil(() => !pair.First().active && !pair.Last().active));
         }
         Assert.True(RunUntil(() => Host.Log.Contains("[sound] VoWellDone")));
         Assert.Contains("[sound] VoCnRhyme01", Host.Log);
@@ -91,10 +80,10 @@ public class CnTests : EngineTest
 
         Assert.True(RunUntil(() => CnBaseItemBehavior.pNumOpen == 0));
         Assert.Contains(Host.Log, l => l.StartsWith("[sound] VoCnWrong"));
-        Assert.True(a.activeSelf && b.activeSelf);
+        Assert.True(a.active && b.active);
         Assert.False(game._SlotList[0].animation.isPlaying);
         Click(c);
-        Assert.True(c.animation.IsPlaying("Reveal"));
+        Assert.True(c.animation["Reveal"].enabled);
     }
 
     [Fact]
@@ -121,8 +110,8 @@ public class CnTests : EngineTest
         Vector3 start = a.transform.position;
         Assert.True(RunUntil(() => root.localEulerAngles.z > 90f));
         Assert.Equal(start, a.transform.position);
-        Assert.True(RunUntil(() => !a.activeSelf));
-        Assert.True(a.animation.IsPlaying("Fly"));
+        Assert.True(RunUntil(() => !a.active));
+        Assert.True(a.animation["Fly"].enabled);
         Assert.True(game._SlotList[0].animation.isPlaying);
     }
 
@@ -139,7 +128,7 @@ public class CnTests : EngineTest
         game = Start("CnDucky");
         Click(game._ItemList[0]);
         Click(game._ItemList[1]);
-        Assert.True(game._ItemList[1].animation.IsPlaying("Reveal"));
+        Assert.True(game._ItemList[1].animation["Reveal"].enabled);
         GameObject.Find("PfUiXsAppButtons").GetComponent<UiXsDoneDB>().Show(false);
         Click(new Vector3(400, 300, 0));
         Host.Step();

@@ -16,7 +16,6 @@ public class CrTests : EngineTest
     public CrTests()
     {
         LoadActivities();
-        Host.RegisterLevel("LearningHouse", () => { });
         LhGameManager.startMiniGame(13);
         Assert.True(RunUntil(() => Host.Log.Contains("[sound] VoCrIntro")));
         mCr = GameObject.Find("PfUiCrMain").GetComponent<UiCrMain>();

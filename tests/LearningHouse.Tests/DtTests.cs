@@ -9,43 +9,27 @@ public class DtTests : EngineTest
     public DtTests()
     {
         LoadActivities();
-        Host.RegisterLevel("LearningHouse", () => { });
         LhGameManager.startMiniGame(10);
     }
 
     private static DtDotsMain Game { get { return GameObject.Find("PfDtMain").GetComponent<DtDotsMain>(); } }
 
-    private static bool Heard(string inClip)
-    {
-        return Host.Log.Contains("[sound] " + inClip);
-    }
 
-    private static void Click(Vector3 inAt)
-    {
-        Mouse(inAt, false);
-        Mouse(inAt, true);
-        Mouse(inAt, false);
-    }
 
     private static Vector3 At(string inObject)
     {
-        return Camera.main.WorldToScreenPoint(GameObject.Find(inObject).transform.position);
+        return OnScreen(GameObject.Find(inObject).transform.position);
     }
 
-    private static void ClickItem(UiInterface inInterface, string inItem)
-    {
-        Rect r = inInterface.FindItem(inItem).GetScreenRect();
-        Click(new Vector3(r.x + r.width / 2, 600 - (r.y + r.height / 2), 0));
-    }
 
     [Fact]
     public void ARoundConnectsBothSetsRevealsThePictureAndGoesBackToTheHub()
     {
         Assert.Equal("DtDots", Application.loadedLevelName);
-        Assert.True(RunUntil(() => Heard("VoDtDirections")));
+        Assert.True(RunUntil(() => Heard("VoDtDirections") > 0));
         Host.Run(1.5f);
         Mouse(At("Dot00"), false);
-        Assert.True(Heard("DgHostNum01"));
+        Assert.True(Heard("DgHostNum01") > 0);
         Vector3 last = Vector3.zero;
         UiInterface labels = GameObject.Find("PfUiDots").GetComponent<UiDtDots>();
         foreach (string first in new[] { "1", "6" })
@@ -57,22 +41,22 @@ public class DtTests : EngineTest
             last = GameObject.Find("Dot04").transform.position;
             Assert.True(RunUntil(() => GameObject.Find("Dot00") == null, 30f));
         }
-        Assert.True(RunUntil(() => Heard("VoWellDone"), 30f));
-        Assert.True(Heard("VoDtWin"));
+        Assert.True(RunUntil(() => Heard("VoWellDone") > 0, 30f));
+        Assert.True(Heard("VoDtWin") > 0);
         Vector3[] line = GameObject.Find("LR2").GetComponent<LineRenderer>().positions;
         Assert.True(Vector2.Distance(line[line.Length - 1], last) < 0.2f);
         Assert.True(Game._FullImagePlane.renderer.material.color.a > 0.9f);
-        ClickItem(GameObject.Find("PfUiXsAppButtons").GetComponent<UiXsDoneDB>(), "BtnDoneDB");
+        Click(At(GameObject.Find("PfUiXsAppButtons").GetComponent<UiXsDoneDB>().FindItem("BtnDoneDB")));
         Assert.Equal("LearningHouse", Application.loadedLevelName);
     }
 
     [Fact]
     public void WrongStarsShowWrongAndAfterTwoTheNextStarPulses()
     {
-        Assert.True(RunUntil(() => Heard("VoDtDirections")));
+        Assert.True(RunUntil(() => Heard("VoDtDirections") > 0));
         Click(At("Dot02"));
         Assert.Equal("DtStarWrong", GameObject.Find("Dot02").renderer.material.mainTexture.name);
-        Assert.True(Heard("SfxDtWrong"));
+        Assert.True(Heard("SfxDtWrong") > 0);
         Click(At("Dot03"));
         Host.Run(1f);
         Assert.Equal("DtStar", GameObject.Find("Dot02").renderer.material.mainTexture.name);
@@ -87,9 +71,9 @@ public class DtTests : EngineTest
         Game._ContentDataTextAsset = new TextAsset("Coords", "<Tables>" +
             "<Table name=\"DtHouse01\" fields=\"tfTotalItems:int tfDotX:int tfDotY:int\"><R tfTotalItems=\"1\" tfDotX=\"100\" tfDotY=\"100\"/></Table>" +
             "<Table name=\"DtHouse02\" fields=\"tfTotalItems:int tfDotX:int tfDotY:int\"><R tfTotalItems=\"1\" tfDotX=\"300\" tfDotY=\"300\"/></Table></Tables>");
-        Assert.True(RunUntil(() => Heard("VoDtDirections")));
+        Assert.True(RunUntil(() => Heard("VoDtDirections") > 0));
         Click(At("Dot00"));
-        Assert.True(RunUntil(() => Heard("VoDtSetDone"), 30f));
+        Assert.True(RunUntil(() => Heard("VoDtSetDone") > 0, 30f));
         Assert.True(RunUntil(() => GameObject.Find("Dot00") != null, 5f));
         Assert.Equal("2", GameObject.Find("PfUiDots").GetComponent<UiDtDots>().FindItem("TxtDot00").GetText());
     }
@@ -97,8 +81,8 @@ public class DtTests : EngineTest
     [Fact]
     public void BackLeavesForTheHubAndInRandomModeDoneStartsTheNextGame()
     {
-        Assert.True(RunUntil(() => Heard("VoDtIntroShort")));
-        ClickItem(GameObject.Find("PfUiXsAppButtons").GetComponent<UiXsAppButtons>(), "XsBtnBack");
+        Assert.True(RunUntil(() => Heard("VoDtIntroShort") > 0));
+        Click(At(GameObject.Find("PfUiXsAppButtons").GetComponent<UiXsAppButtons>().FindItem("XsBtnBack")));
         Assert.Equal("LearningHouse", Application.loadedLevelName);
 
         LhGameManager.SetGameMode(GAME_MODE.RANDOM);
@@ -106,7 +90,7 @@ public class DtTests : EngineTest
         Host.Step();
         UiXsDoneDB done = GameObject.Find("PfUiXsAppButtons").GetComponent<UiXsDoneDB>();
         done.Show(false);
-        ClickItem(done, "BtnDoneDB");
+        Click(At(done.FindItem("BtnDoneDB")));
         Assert.Equal(1, LhGameManager.m_starCount);
         Assert.Equal(5, Host.Log.Count(l => l.StartsWith("[level] ")));
         Assert.NotEqual("LearningHouse", Application.loadedLevelName);

@@ -14,6 +14,7 @@ using Xunit;
 public abstract class EngineTest : IDisposable
 {
     private static readonly List<KeyValuePair<FieldInfo, object>> sInitial = new List<KeyValuePair<FieldInfo, object>>();
+    private static readonly Commands sPlayer = new Commands(TextWriter.Null);
 
     static EngineTest()
     {
@@ -85,14 +86,22 @@ public abstract class EngineTest : IDisposable
         return new Vector3(r.x + r.width / 2, 600 - (r.y + r.height / 2), 0);
     }
 
+    // The screen point of a point in the world, through the main camera.
+    protected static Vector3 OnScreen(Vector3 inWorld)
+    {
+        return Camera.main.WorldToScreenPoint(inWorld);
+    }
+
     protected static void Mouse(Vector3 inAt, bool inHeld)
     {
         Host.SetMouse(inAt, inHeld);
         Host.Step();
     }
 
+    // As the player's click: over the point, pressed, released.
     protected static void Click(Vector3 inAt)
     {
+        Mouse(inAt, false);
         Mouse(inAt, true);
         Mouse(inAt, false);
     }
@@ -105,6 +114,13 @@ public abstract class EngineTest : IDisposable
         Mouse(inTo, false);
     }
 
+    // The player's commands, as typed.
+    protected static void Run(params string[] inCommands)
+    {
+        foreach (string c in inCommands)
+            sPlayer.Run(c);
+    }
+
     // How many times the clip has started.
     protected static int Heard(string inClip)
     {
@@ -112,6 +128,18 @@ public abstract class EngineTest : IDisposable
         foreach (string line in Host.Log)
         {
             if (line == "[sound] " + inClip)
+                count++;
+        }
+        return count;
+    }
+
+    // How many times a clip whose name begins so (one of a numbered set) has started.
+    protected static int HeardAny(string inPrefix)
+    {
+        int count = 0;
+        foreach (string line in Host.Log)
+        {
+            if (line.StartsWith("[sound] " + inPrefix))
                 count++;
         }
         return count;

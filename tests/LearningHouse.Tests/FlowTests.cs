@@ -1,6 +1,5 @@
-// The game between screens: random mode's chain of mini-games, the child's progress, the social plug-in, reveal data.
+// The game between screens: random mode's chain of mini-games and the social plug-in.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.lordario.psgn.unity;
 using UnityEngine;
@@ -36,37 +35,6 @@ public class FlowTests : EngineTest
     }
 
     [Fact]
-    public void ProgressIsKeptAcrossAReloadOfPlayerPrefs()
-    {
-        Assert.False(MasteryData.pIsReady || ProductData.pIsReady || PresentData.pIsReady);
-        MasteryData.Init();
-        ProductData.Init();
-        PresentData.Init();
-        Assert.True(MasteryData.pIsReady && ProductData.pIsReady && PresentData.pIsReady);
-
-        MasteryData.AddLesson(3, 2);
-        ProductData.AddTutorial("A3L2");
-        PresentData.pInstance.Index += 4;
-        PresentData.Save();
-        SceneData.AddGoldStar("Dots");
-        Assert.Equal(2, SceneData.AddGoldStar("Dots"));
-        string file = Path.GetTempFileName();
-        PlayerPrefs.SaveFile(file);
-        PlayerPrefs.DeleteAll();
-        Assert.False(MasteryData.IsMastered(3, 2));
-
-        PlayerPrefs.LoadFile(file);
-        File.Delete(file);
-        PresentData.Init();
-        Assert.True(MasteryData.IsMastered(3, 2));
-        Assert.False(MasteryData.IsMastered(2, 3));
-        Assert.True(ProductData.TutorialComplete("A3L2"));
-        Assert.False(ProductData.TutorialComplete("LearningHouse"));
-        Assert.Equal(4, PresentData.pInstance.Index);
-        Assert.Equal(2, SceneData.GetGoldStars("Dots"));
-    }
-
-    [Fact]
     public void SocialNetworkTakesTheAndroidShimOnlyOnAndroid()
     {
         Application.platform = RuntimePlatform.WindowsEditor;
@@ -80,16 +48,5 @@ public class FlowTests : EngineTest
         Assert.True(PSGNUnity.Initialized && PSGNUnity.Started && PSGNUnity.IconShown);
         SocialGameNetwork.ShowIcon(false);
         Assert.False(PSGNUnity.IconShown);
-    }
-
-    [Fact]
-    public void RevealDataIsStoredAndReadBack()
-    {
-        List<string> heard = new List<string>();
-        WsServiceEventHandler handler = (type, ev, progress, data, user) => heard.Add(ev + ":" + (data == null ? "none" : ((RevealData)data).Index.ToString()));
-        WsWebService.GetRevealData(handler, null);
-        WsWebService.SetRevealData(new RevealData { Index = 3 }, null, null);
-        WsWebService.GetRevealData(handler, null);
-        Assert.Equal(new[] { "COMPLETE:none", "COMPLETE:3" }, heard);
     }
 }

@@ -1,14 +1,11 @@
 // The hub level as a child meets it, through the player's level set-up and commands.
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class HubTests : EngineTest
 {
-    private Commands mPlayer = new Commands(TextWriter.Null);
 
     private static LhLessonMenu LessonMenu { get { return GameObject.Find("PfLearningHouse").GetComponent<LhLessonMenu>(); } }
 
@@ -24,16 +21,7 @@ public class HubTests : EngineTest
         Assert.True(RunUntil(() => LessonMenu.CanAcessMenuItems));
     }
 
-    private void Run(params string[] inCommands)
-    {
-        foreach (string c in inCommands)
-            mPlayer.Run(c);
-    }
 
-    private static bool Heard(string inClip)
-    {
-        return Host.Log.Contains("[sound] " + inClip);
-    }
 
     private void ToTheHats()
     {
@@ -49,12 +37,12 @@ public class HubTests : EngineTest
         Assert.True(RunUntil(() => Ui<UiTitle>("PfUiTitle").FindItem("TxtStart").IsVisible(), 1f));
         Run("click Splash");
         Assert.True(Ui<UiMainMenu>("PfUiMainMenu")._Visible);
-        Assert.True(Heard("VoLhWelcome"));
+        Assert.True(Heard("VoLhWelcome") > 0);
 
         NewRun();
         Start();
         Run("click Splash");
-        Assert.True(Heard("VoLhWelcomeBack"));
+        Assert.True(Heard("VoLhWelcomeBack") > 0);
     }
 
     [Fact]
@@ -62,9 +50,9 @@ public class HubTests : EngineTest
     {
         Start();
         Run("click Splash", "wait 2", "click NormalMode");
-        Assert.True(Heard("VoLhLongIntro1"));
+        Assert.True(Heard("VoLhLongIntro1") > 0);
         Run("key Space");
-        Assert.True(Heard("VoLhLongIntro2"));
+        Assert.True(Heard("VoLhLongIntro2") > 0);
         Assert.Equal(1, PlayerPrefs.GetInt("INTRO_PLAYED"));
     }
 
@@ -73,10 +61,10 @@ public class HubTests : EngineTest
     {
         Start();
         Run("wait 1", "click Splash");
-        Assert.False(Heard("VoLhTutorialButton"));
+        Assert.Equal(0, Heard("VoLhTutorialButton"));
         Run("wait 2", "click NormalMode");
         Assert.True(RunUntil(() => ProductData.TutorialComplete("LearningHouse"), 30f));
-        Assert.True(Heard("VoLhLongIntro3") && Heard("VoLhLongIntro4") && Heard("VoLhShortIntro"));
+        Assert.True(Heard("VoLhLongIntro3") > 0 && Heard("VoLhLongIntro4") > 0 && Heard("VoLhShortIntro") > 0);
     }
 
     [Fact]
@@ -122,7 +110,7 @@ public class HubTests : EngineTest
     {
         ToTheHats();
         Run("click Hat04", "wait 3");
-        Assert.True(Heard("VoSbSoundbox"));
+        Assert.True(Heard("VoSbSoundbox") > 0);
         Assert.Equal("IcoSbSoundbox", GameObject.Find("PfLhBoard").renderer.materials[0].mainTexture.name);
         Assert.Equal("IcoLesSbSoundbox1", GameObject.Find("PfLhCard01").renderer.materials[1].mainTexture.name);
 
@@ -135,10 +123,9 @@ public class HubTests : EngineTest
     [Fact]
     public void ACardOfALockedHatDoesNothing()
     {
-        Host.RegisterLevel("PnCow", () => new GameObject("CowGame"));
         ToTheHats();
         Run("click Hat06", "wait 3", "click PfLhCard01", "wait 0.2");
-        Assert.True(Heard("VoPnCow"));
+        Assert.True(Heard("VoPnCow") > 0);
         Assert.Equal("LearningHouse", Application.loadedLevelName);
         Assert.Equal("IcoPnCowLocked", GameObject.Find("Hat06").renderer.materials[0].mainTexture.name);
     }
@@ -147,15 +134,20 @@ public class HubTests : EngineTest
     public void AMasteredLessonBringsAPresentTheDecorFlightAndAStar()
     {
         ToTheHats();
-        Host.RegisterLevel("SbSoundbox", () =>
-        {
-            CmLessonData.pCurMastered = true;
-            RsResourceManager.LoadLevel("LearningHouse");
-        });
         Run("click Hat04", "wait 3", "click PfLhCard01");
+        Assert.True(RunUntil(() => Application.loadedLevelName == "SbSoundbox"));
+        UiSbMain game = Ui<UiSbMain>("PfUiSbMain");
+        MenuSbLetters tiles = game.GetComponent<MenuSbLetters>();
+        for (int q = 0; q < 3; q++)
+        {
+            Assert.True(RunUntil(() => Heard("SfxSbCorrect") == q && !game._NotInteractive && tiles._Interactive, 30f));
+            Run("click Help" + Host.Log.FindLast(l => l.StartsWith("[log] Current correct answer: "))[^1]);
+        }
+        Assert.True(RunUntil(() => GameObject.Find("PfUiXsAppButtons").GetComponent<UiXsDoneDB>().IsVisible()));
+        Run("click BtnDoneDB");
         Assert.True(RunUntil(() => Application.loadedLevelName == "LearningHouse" && Ui<UiCodeDB>("PfUiCodeDB")._Visible, 20f));
-        Assert.True(Heard("VoLhMastered"));
-        Assert.True(Heard("SfxLhPresent"));
+        Assert.True(Heard("VoLhMastered") > 0);
+        Assert.True(Heard("SfxLhPresent") > 0);
         Assert.NotNull(GameObject.Find("decorSparkle"));
         Assert.Equal("1", Ui<UiLearningHouse>("PfLearningHouseUi").FindItem("TxtCount").GetText());
         Assert.True(MasteryData.IsMastered(5, 1));
@@ -182,7 +174,7 @@ public class HubTests : EngineTest
         RsResourceManager.LoadLevel("LearningHouse");
         Assert.True(RunUntil(() => LessonMenu.CanAcessMenuItems));
         Assert.Equal(1, PresentData.pInstance.Index);
-        Assert.Equal(1, EngineTest.Heard("VoLhMastered"));
+        Assert.Equal(1, Heard("VoLhMastered"));
     }
 
     [Fact]
@@ -225,7 +217,7 @@ public class HubTests : EngineTest
     {
         ToTheHats();
         Run("wait 3", "click BtnTutorial");
-        Assert.True(Heard("VoLhLongIntro1"));
+        Assert.True(Heard("VoLhLongIntro1") > 0);
         Run("wait 8", "click XsBtnBack");
         Assert.True(Ui<UiMainMenu>("PfUiMainMenu")._Visible);
     }
@@ -253,22 +245,28 @@ public class HubTests : EngineTest
     }
 
     [Fact]
-    public void OnlyTheDemoWindowsHatsAndTheFreeDeviceAndBoughtPacksAreAvailable()
+    public void OnlyTheDemoWindowsHatsOpenAndTheActivityListKeepsFreeDeviceAndBoughtPacks()
     {
         Start();
-        LhLessonMenu lm = LessonMenu;
-        MethodInfo isAvailable = typeof(LhLessonMenu).GetMethod("IsAvailable", BindingFlags.Instance | BindingFlags.NonPublic);
-        System.Func<int, bool> available = pack => (bool)isAvailable.Invoke(lm, new object[] { pack });
-        Assert.True(available(24));
-        Assert.True(available(36));
-        Assert.False(available(7));
-        InAppPurchase.pInstance.AddPurchasedPack(7);
-        Assert.True(available(7));
-        Application.platform = RuntimePlatform.IPhonePlayer;
-        iPhoneSettings.generation = iPhoneGeneration.iPhone3G;
-        Assert.False(available(36));
-
         Assert.True(GameObject.Find("Hat04").GetComponent<LhMagicHat>().mEnabled);
         Assert.False(GameObject.Find("Hat05").GetComponent<LhMagicHat>().mEnabled);
+
+        // The list as the resource manager hands it: activity 1 in the free pack 24, 2 in the device pack 36, 3 in pack 7.
+        string list = "<Tables><Table name=\"tnLGActivityList\" fields=\"tfStarterKit:int tfActivityID:int\">"
+            + "<R tfStarterKit=\"24\" tfActivityID=\"1\"/><R tfStarterKit=\"36\" tfActivityID=\"2\"/><R tfStarterKit=\"7\" tfActivityID=\"3\"/></Table></Tables>";
+        System.Func<string> kept = () =>
+        {
+            LessonMenu.ActivityListReady("RS_CONTENT/TbLearningActivities_DroidPS2.xml", RsResourceLoadEvent.COMPLETE, 1f, list);
+            UtTable table = LhStatics.pActivityTable;
+            string ids = "";
+            for (int row = 0; row < table.GetRecordCount(); row++)
+                ids += table.GetValue<int>(table.GetFieldIndex("tfActivityID"), row);
+            return ids;
+        };
+        Assert.Equal("12", kept());
+        InAppPurchase.pInstance.AddPurchasedPack(7);
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        iPhoneSettings.generation = iPhoneGeneration.iPhone3G;
+        Assert.Equal("13", kept());
     }
 }

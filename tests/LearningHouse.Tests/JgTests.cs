@@ -1,5 +1,5 @@
-// Jigsaw (JgJigsaw), started as the program starts a mini-game: a round in random mode (the way a child reaches it)
-// through its level set-up and input, then the rules of a drop and the way back.
+// Jigsaw (JgJigsaw), its level loaded directly (the demo locks its hat): a round in random mode through its level
+// set-up and input, then the rules of a drop and the way back.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -14,7 +14,6 @@ public class JgTests : EngineTest
     private void Start(GAME_MODE inMode)
     {
         LoadActivities();
-        Host.RegisterLevel("LearningHouse", () => { });
         LhGameManager.SetGameMode(inMode);
         LhGameManager.startMiniGame(9);
         Assert.True(RunUntil(() => Host.Log.Contains("[sound] VoJgShortIntro")));

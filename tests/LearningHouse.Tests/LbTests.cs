@@ -14,28 +14,17 @@ public class LbTests : EngineTest
         "VoLbMarble", "VoLbBaseball", "VoLbBeachBall", "VoLbBush", "VoLbAppleTree", "VoLbPineTree" };
     private static readonly string[] Boxes = { "LunchboxLeft", "LunchboxMiddle", "LunchboxRight" };
 
-    private Commands mPlayer = new Commands(TextWriter.Null);
     private UiLbMain mLb;
 
     private void StartGame()
     {
         LoadActivities();
-        Host.RegisterLevel("LearningHouse", () => { });
         LhGameManager.startMiniGame(4);
         Host.Step();
         mLb = GameObject.Find("PfUiLbMain").GetComponent<UiLbMain>();
     }
 
-    private static bool Heard(string inClip)
-    {
-        return Host.Log.Contains("[sound] " + inClip);
-    }
 
-    private void Run(params string[] inCommands)
-    {
-        foreach (string c in inCommands)
-            mPlayer.Run(c);
-    }
 
     // The round's pictures in their right order.
     private string[] RightOrder()
@@ -53,7 +42,7 @@ public class LbTests : EngineTest
     {
         StartGame();
         Assert.True(mLb.FindItem("DoneButton")._Disabled);
-        Assert.True(RunUntil(() => Heard("VoLbPutTheThingsFrom")));
+        Assert.True(RunUntil(() => Heard("VoLbPutTheThingsFrom") > 0));
         Assert.True(RunUntil(() => !mLb.FindItem("LeftLabel").IsVisible()));
         Assert.True(RunUntil(() => ((UiAnim2D)mLb.FindItem("Speaker")).pPlayingAnim < 0));
         Assert.True(mLb.FindItem("LeftLabel").IsVisible());
@@ -88,7 +77,7 @@ public class LbTests : EngineTest
     {
         Random.InitState(3);
         StartGame();
-        Assert.True(RunUntil(() => Heard("VoLbTo")));
+        Assert.True(RunUntil(() => Heard("VoLbTo") > 0));
         Assert.True(RunUntil(() => ((UiAnim2D)mLb.FindItem("Speaker")).pPlayingAnim < 0));
         string[] right = RightOrder();
         Assert.NotEqual(right, mLb._Items.Select(i => i.GetName()).Where(n => n.StartsWith("ImgLb")));
@@ -111,10 +100,10 @@ public class LbTests : EngineTest
         Assert.True(RunUntil(() => GameObject.Find("PfLearningHouse").GetComponent<LhLessonMenu>().CanAcessMenuItems));
         PlayerPrefs.SetInt("INTRO_PLAYED", 1);
         Run("click Splash", "wait 2", "click NormalMode", "wait 4", "click Hat03", "wait 3", "click PfLhCard01", "wait 1.5");
-        Assert.True(Heard("VoLbLongIntro02"));
+        Assert.True(Heard("VoLbLongIntro02") > 0);
         Run("key Space");
         Assert.Contains("[log] long intro VO stopped", Host.Log);
-        Assert.True(Heard("VoLbPutTheThingsFrom"));
+        Assert.True(Heard("VoLbPutTheThingsFrom") > 0);
         Run("click XsBtnBack", "wait 3", "click PfLhCard01", "wait 1");
         Assert.Contains("[log] bLongIntro: False", Host.Log);
     }

@@ -48,14 +48,14 @@ public class PluginTests : EngineTest
         RenderSettings.fog = false;
         RenderSettings.fogDensity = 0.01f;
         GrFog fog = new GameObject("Fog").AddComponent<GrFog>();
-        fog._fogColor = Color.red;
+        fog._fogColor = Color.white;
         fog._fogDensity = 0.5f;
-        fog._ambientLight = Color.blue;
+        fog._ambientLight = Color.grey;
 
         fog.Activate();
         Assert.True(RenderSettings.fog);
         Assert.Equal(0.5f, RenderSettings.fogDensity);
-        Assert.Equal(Color.blue, RenderSettings.ambientLight);
+        Assert.Equal(Color.grey, RenderSettings.ambientLight);
 
         fog.Restore();
         Assert.False(RenderSettings.fog);

@@ -57,7 +57,7 @@ public class PnTests : EngineTest
         UiXsDoneDB done = GameObject.Find("PfUiXsAppButtons").GetComponent<UiXsDoneDB>();
         Assert.True(done.IsVisible());
         Host.Run(10f);
-        Assert.Empty(Tiles().Where(t => t.IsVisible()));
+        Assert.DoesNotContain(Tiles(), t => t.IsVisible());
         Assert.Contains("[log] CM round ends: 2 of 3 correct, mastered True", Host.Log);
         mPlayer.Run("click BtnDoneDB");
         Assert.True(RunUntil(() => Application.loadedLevelName == "LearningHouse"));

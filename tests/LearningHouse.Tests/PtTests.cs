@@ -21,11 +21,6 @@ public class PtTests : EngineTest
         Assert.NotEqual(0, Heard("VoPtPrompt"));
     }
 
-    private static int Heard(string inClip)
-    {
-        return Host.Log.Count(l => l.StartsWith("[sound] " + inClip));
-    }
-
     // Whether inPet lies the way the mouse sends the child from inFrom to inPresent, counted from the box inAt.
     private static bool Toward(int inFrom, int inPresent, int inPet, int inAt)
     {
@@ -59,12 +54,12 @@ public class PtTests : EngineTest
 
         int right = Enumerable.Range(0, 12).First(i => i != 5 && i != p && Toward(5, p, i, 5));
         Click(right);
-        Assert.Equal(1, Heard("VoPtGoodWay"));
+        Assert.Equal(1, HeardAny("VoPtGoodWay"));
         Assert.True(RunUntil(() => Heard("VoPtLeft") + Heard("VoPtRight") + Heard("VoPtAbove") + Heard("VoPtBelow") == 2));
         Click(Enumerable.Range(0, 12).First(i => i != 5 && i != right && i != p && !Toward(right, p, i, right)));
-        Assert.Equal(1, Heard("VoPtNotThatWay"));
+        Assert.Equal(1, HeardAny("VoPtNotThatWay"));
         Click(p);
-        Assert.Equal(1, Heard("VoPtYouFoundIt"));
+        Assert.Equal(1, HeardAny("VoPtYouFoundIt"));
         DoneLeadsTo(() => Application.loadedLevelName == "LearningHouse");
     }
 
@@ -78,8 +73,8 @@ public class PtTests : EngineTest
                       select new { w, q }).First();
         Click(clicks.w);
         Click(clicks.q);
-        Assert.True(RunUntil(() => Heard("VoPtNotThatWay") == 2));
-        Assert.Equal(0, Heard("VoPtGoodWay"));
+        Assert.True(RunUntil(() => HeardAny("VoPtNotThatWay") == 2));
+        Assert.Equal(0, HeardAny("VoPtGoodWay"));
 
         mPlayer.Run("click XsBtnBack");
         Assert.True(RunUntil(() => Application.loadedLevelName == "LearningHouse"));

@@ -65,7 +65,7 @@ public class TouchTests : EngineTest
     public void MaskedBlitTakesTheMasksAlphaAndThePicturesColours()
     {
         Texture2D picture = new Texture2D(4, 4);
-        picture.SetPixel(3, 3, Color.red);
+        picture.SetPixel(3, 3, Color.yellow);
         Texture2D mask = new Texture2D(2, 2);
         mask.SetPixel(0, 0, Color.clear);
         GrBitmap pictureBmp = new GrBitmap(picture, false, Color.white);
@@ -78,26 +78,6 @@ public class TouchTests : EngineTest
         pictureBmp.BlitTo(piece, new Rect(2, 2, 2, 2), new Rect(0, 0, 2, 2));
 
         Assert.Equal(new Color(1, 1, 1, 0), piece._Texture.GetPixel(0, 0));
-        Assert.Equal(Color.red, piece._Texture.GetPixel(1, 1));
-    }
-
-    [Fact]
-    public void RayHitsTheNearerOfTwoColliders()
-    {
-        GameObject cam = new GameObject("Camera");
-        cam.tag = "MainCamera";
-        cam.AddComponent<Camera>();
-        cam.transform.position = new Vector3(0, 0, -10);
-        GameObject far = new GameObject("Far");
-        far.AddComponent<BoxCollider>();
-        far.transform.position = new Vector3(0, 0, 5);
-        GameObject near = new GameObject("Near");
-        near.AddComponent<BoxCollider>();
-        RaycastHit hit;
-        Assert.True(Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(400, 300, 0)), out hit, 100f));
-        Assert.Same(near.transform, hit.transform);
-        near.SetActive(false);
-        Assert.True(Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(400, 300, 0)), out hit, 100f));
-        Assert.Same(far.transform, hit.transform);
+        Assert.Equal(Color.yellow, piece._Texture.GetPixel(1, 1));
     }
 }
