@@ -4,6 +4,7 @@ using UnityEngine;
 // Turns the pointer (one finger) into touch events for its listeners, in priority order: touch and finger down on
 // a press; drag start, drag and drag end while it moves held; on release finger up, then a tap if it barely moved
 // or a flick if it moved fast, with its direction 1 (up) to 8 clockwise and its speed in tens of pixels a second.
+// A level that uses touch holds one, made before its interfaces so that a frame's touch comes first.
 public class TouchManager : MonoBehaviour
 {
     private const float TAP_DISTANCE = 10.0f;
@@ -11,7 +12,6 @@ public class TouchManager : MonoBehaviour
     private const float FLICK_WINDOW = 0.1f;
 
     private static List<KeyValuePair<int, ITouchCallback>> mListeners = new List<KeyValuePair<int, ITouchCallback>>();
-    private static TouchManager mInstance = null;
 
     private Vector2 mStart;
     private Vector2 mLast;
@@ -20,21 +20,12 @@ public class TouchManager : MonoBehaviour
 
     public static void AddListener(ITouchCallback inListener, int inPriority)
     {
-        if (mInstance == null)
-        {
-            mInstance = new GameObject("PfTouchManager").AddComponent<TouchManager>();
-        }
         int index = 0;
         while (index < mListeners.Count && mListeners[index].Key <= inPriority)
         {
             index++;
         }
         mListeners.Insert(index, new KeyValuePair<int, ITouchCallback>(inPriority, inListener));
-    }
-
-    private void Awake()
-    {
-        mInstance = this;
     }
 
     // The listeners still alive, in priority order.

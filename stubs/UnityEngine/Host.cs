@@ -107,11 +107,16 @@ namespace UnityEngine
             BeginSetUp();
             setUp();
             EndSetUp();
-            int index = new List<string>(sLevels.Keys).IndexOf(inName);
+            SendToAll("OnLevelWasLoaded", new List<string>(sLevels.Keys).IndexOf(inName));
+        }
+
+        // A message with its value to every running behaviour.
+        private static void SendToAll(string inMessage, object inValue)
+        {
             foreach (MonoBehaviour mb in sBehaviours.ToArray())
             {
                 if (Runs(mb))
-                    Invoke(mb, "OnLevelWasLoaded", index, false);
+                    Invoke(mb, inMessage, inValue, false);
             }
         }
 
@@ -503,11 +508,7 @@ namespace UnityEngine
         public static void Pause(bool inPaused)
         {
             Print(inPaused ? "[app] Paused" : "[app] Resumed");
-            foreach (MonoBehaviour mb in sBehaviours.ToArray())
-            {
-                if (Runs(mb))
-                    Invoke(mb, "OnApplicationPause", inPaused, false);
-            }
+            SendToAll("OnApplicationPause", inPaused);
         }
 
         // Host input for the frames that follow.

@@ -33,6 +33,7 @@ public class TouchTests : EngineTest
     public void TapDragAndFlickReachListenersInPriorityOrder()
     {
         Listener.sHeard.Clear();
+        new GameObject("PfTouchManager").AddComponent<TouchManager>();
         TouchManager.AddListener(new GameObject("Late").AddComponent<Listener>(), 20);
         TouchManager.AddListener(new GameObject("Early").AddComponent<Listener>(), 1);
         Press(100, 100, false);
