@@ -215,7 +215,11 @@ public class UiPnAnimal : UiInterface {
 			mToolbarInterface.SetVisibility(false);
 			
 			// Go to next game.
-			LhGameManager.startRandomMiniGame();
+			if (LhGameManager.m_gameMode == GAME_MODE.RANDOM) {
+				LhGameManager.startRandomMiniGame();
+			} else {
+				RsResourceManager.LoadLevel("LearningHouse");
+			}
 		} else if (itemName == "SkipBtn") {
 			SetVisibility(false); //Hide the big dialog
 			mToolbarInterface.SetVisibility(false);

@@ -1,6 +1,6 @@
 // The pop-up animals (PnBunny, PnCow, PnMonkey), started as the program starts a mini-game: a bunny round through
 // the level set-up and the player's clicks, then a monkey's cycle (it drops instead of rising; its card goes
-// back to the pool) and Back.
+// back to the pool), a monkey round ended incomplete, and Back.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -86,6 +86,20 @@ public class PnTests : EngineTest
         FieldInfo pool = typeof(UiPnAnimal).GetField("mCurrentContent", BindingFlags.NonPublic | BindingFlags.Instance);
         Assert.Equal(6, ((List<int>)pool.GetValue(mGame)).Count);
         Assert.True(RunUntil(() => monkey.IsVisible(), 5.1f));
+    }
+
+    [Fact]
+    public void AMonkeyRoundMissedEveryTimeEndsIncompleteAndItsButtonLeadsToTheHubOutsideRandomMode()
+    {
+        Start(8, "PnMonkey");
+        for (int q = 1; q <= 3; q++)
+        {
+            Click(false);
+            Click(true);
+        }
+        Assert.True(RunUntil(() => Host.Log.Contains("[log] CM round ends: 0 of 3 correct, mastered False")));
+        mPlayer.Run("click BtnIncompleteDB");
+        Assert.True(RunUntil(() => Application.loadedLevelName == "LearningHouse"));
     }
 
     [Fact]
