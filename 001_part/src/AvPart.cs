@@ -662,7 +662,7 @@ public partial class AvPart
 
         public void ResourceEventHandler(string inURL, RsResourceLoadEvent inEvent, float inProgress, object inObject)
         {
-            if (inEvent == RsResourceLoadEvent.COMPLETE)
+            if (inEvent == RsResourceLoadEvent.COMPLETE || inEvent == RsResourceLoadEvent.ERROR)
             {
                 // loop through the pending assets to see if the data file url matches any of them
                 int i = 0;
@@ -1442,7 +1442,7 @@ public partial class AvPart
 
         public void ResourceEventHandler(string inURL, RsResourceLoadEvent inEvent, float inProgress, object inObject)
         {
-            if (inEvent == RsResourceLoadEvent.COMPLETE)
+            if (inEvent == RsResourceLoadEvent.COMPLETE || inEvent == RsResourceLoadEvent.ERROR)
             {
                 // loop through the pending assets to see if the data file url matches any of them
                 int i = 0;

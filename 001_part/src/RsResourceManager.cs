@@ -90,6 +90,7 @@ public class RsResourceManager : MonoBehaviour
             {
                 Texture2D texture = new Texture2D(64, 64);
                 texture.name = Path.GetFileNameWithoutExtension(inURL);
+                texture.LoadImage(File.ReadAllBytes(path));
                 file = texture;
             }
             else

@@ -216,6 +216,30 @@ namespace UnityEngine
         {
         }
 
+        // Reads a PNG or JPG file's bytes (through Magick.NET) into the texture: its size and pixels.
+        public bool LoadImage(byte[] inData)
+        {
+            ImageMagick.MagickImage image;
+            try
+            {
+                image = new ImageMagick.MagickImage(inData);
+            }
+            catch (ImageMagick.MagickException)
+            {
+                return false;
+            }
+            mWidth = (int)image.Width;
+            mHeight = (int)image.Height;
+            byte[] rgba = image.GetPixels().ToByteArray(ImageMagick.PixelMapping.RGBA);
+            mPixels = new Color[mWidth * mHeight];
+            for (int i = 0; i < mPixels.Length; i++)
+            {
+                int from = ((mHeight - 1 - i / mWidth) * mWidth + i % mWidth) * 4;
+                mPixels[i] = new Color(rgba[from] / 255f, rgba[from + 1] / 255f, rgba[from + 2] / 255f, rgba[from + 3] / 255f);
+            }
+            return true;
+        }
+
         internal override Object CloneAsset()
         {
             Texture2D t = (Texture2D)MemberwiseClone();

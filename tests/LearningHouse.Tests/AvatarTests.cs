@@ -56,6 +56,11 @@ public class AvatarTests : EngineTest
 
         AvPart.Style face = LoadDefaultStyle(AvPartAssets.GetPartData("Head")._Variations[0]);
         Assert.Equal(new Vector3(0.1f, 0.3f, 0f), face.pxOffsets[AvPart.Style.EYES_OFFSET_INDEX]);
+
+        // an icon bundle that fails to load still lets the variation and its style finish loading
+        AvPart.Variation spiky = hair._Variations[0];
+        spiky.pVariationItem.IconName = "RS_SHARED/AvGone.unity3d/IcoHairSpikyRed";
+        Assert.Equal("HairSpikyRed", LoadDefaultStyle(spiky).pTextures[0].name);
     }
 
     [Theory]

@@ -205,6 +205,7 @@ public class HubTests : EngineTest
         Assert.Equal(2, scroll.GetNumItems());
         Assert.Equal("NewsIcon1", scroll.FindItemAt(0).FindChildItem("IconMessage").GetTexture().name);
         Assert.Equal("NewsIcon2", scroll.FindItemAt(1).FindChildItem("IconMessage").GetTexture().name);
+        Assert.Equal(32, scroll.FindItemAt(1).FindChildItem("IconMessage").GetTexture().width);
         Run("click news_1");
         Assert.Equal(ArrayOfMarketingMessage.pMarketingMessageData.MarketingMessages[1].MessageText,
             Ui<UiNotificationDescription>("PfUiNotificationDescription(Clone)").FindItem("TxtDescription").GetText());
