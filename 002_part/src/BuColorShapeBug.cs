@@ -78,7 +78,7 @@ public class BuColorShapeBug
 
     public void StartBug()
     {
-        if (Random.Range(0, 1) == 1)
+        if (Random.Range(0, 2) == 1)
         {
             mBugSteps = Random.Range(30, 200);
         }

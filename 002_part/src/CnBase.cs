@@ -427,6 +427,8 @@ public class CnBase : MonoBehaviour
     	 * 
     	 * We sometimes want things to be equal, but not consitenctly. 
     	 */
+    	if (p == q)
+    	    return 0;
     	int castResult = rand.Next(0, 2);
     	if (castResult == 0)
         	castResult = -1;

@@ -1103,6 +1103,10 @@ public class LhLessonMenu : MonoBehaviour
             ActIndex -= mNumActivities;
         }
 
+        if (ActIndex != LhStatics.pActivityIndex)
+        {
+            LhStatics.pCurLessonScrollIdx = 0;
+        }
         LhStatics.pActivityIndex = ActIndex;
 
         int actIdIdx = LhStatics.pActivityTable.GetFieldIndex("tfActivityID");

@@ -73,6 +73,7 @@ public class LhMagicBunny : MonoBehaviour
     if ( inEvent.stringParameter == "PlayHatTap" )
     {
       mLhLessonMenu.SendMessage("PlayHatTap");
+      mPlayHatTap = false;
     }
     else if ( inEvent.stringParameter == "PlayEnd" )
     {

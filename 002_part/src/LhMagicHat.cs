@@ -137,6 +137,7 @@ public class LhMagicHat : MonoBehaviour, ITouchCallback
           mLhLessonMenu = (LhLessonMenu) GameObject.Find( "PfLearningHouse" ).GetComponent( "LhLessonMenu" );
         }
         mLhLessonMenu.SendMessage( "MouseUpHat", pIdx );
+        UtUtilities.SetObjectTexture( gameObject, 1, mHighlightTexture );
         UtUtilities.SetLayerRecursively( gameObject, 0 );
         if ( ( mLhLessonMenu != null ) && ( mLhLessonMenu.pIntroPlaying == false ) && ( mVo != null ) )
         {

@@ -135,6 +135,12 @@ public class ShowObjectStats : MonoBehaviour {
                     ++typeCount;
                 }
 
+                if (typeCount != 0 && typeIdx < mTypeInfo.Length) {
+                    mTypeInfo[typeIdx].mTypeName = currentType.ToString();
+                    mTypeInfo[typeIdx].mTypeCount = typeCount;
+                    ++typeIdx;
+                }
+
                 Debug.Log("****=============> " + objList);
 
                 if (typeIdx < mTypeInfo.Length) {

@@ -63,6 +63,7 @@ public class SnChannel : MonoBehaviour, SnIChannel
     private static SnIChannel Play(AudioClip[] inQueue, string inPool, int inPriority, bool inForce, GameObject inTarget, bool inIsQueue)
     {
         SnChannel channel = GetChannel(inPool);
+        channel.CheckEnded();
         if (channel.mPlaying && !inForce && channel.mPriority >= inPriority)
         {
             return null;

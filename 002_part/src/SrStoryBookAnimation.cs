@@ -289,7 +289,10 @@ public class SrStoryBookAnimation : MonoBehaviour
 		{
 			if(!mInterface._NotInteractive)
 			{
-				PlayPageVO();
+				if(mPageNum != (PAGE_COUNT - 1))
+				{
+					PlayPageVO();
+				}
 				mIsPageAnimating = false;
 
 				if(mPageNum != (PAGE_COUNT - 1))

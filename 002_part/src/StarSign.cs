@@ -24,7 +24,7 @@ public class StarSign : MonoBehaviour {
         _TextCamera = transform.Find("TextCamera");
         
         if (_TextObj == null) {
-            _TextObj = GameObject.Find("StarTextGUIText").transform;
+            _TextObj = GameObject.Find(_TextObjName).transform;
         }
 
         Texture2D text = new Texture2D(64, 64, TextureFormat.ARGB32, false);

@@ -296,7 +296,7 @@ public class UiBuMain : UiInterface
 		for (int i = 0; i < MAX_BUGS_IN_BOX; i++)
 		{
 			boundingBox.x = mSlotsInBox[i].x - boundingBox.width/2;
-			boundingBox.y = mSlotsInBox[i].y - boundingBox.width/2;
+			boundingBox.y = mSlotsInBox[i].y - boundingBox.height/2;
 			
 			if (boundingBox.Contains(mousePos)) // check if its inside box
 			{
@@ -381,7 +381,7 @@ public class UiBuMain : UiInterface
 			// this is what happens after an audio clip is done playing (or stopped),
 			
 			// Intro
-			if (SnUtility.SafeClipCompare(sndEvent.mClip, _ShortIntrosVO[3])) // intro VO and animation are done playing
+			if (mPlayingIntro && SnUtility.SafeClipCompare(sndEvent.mClip, _ShortIntrosVO[3])) // intro VO and animation are done playing
 			{
 				UtDebug.Log("intro VO ended");
 				mPlayingIntro = false;
@@ -516,7 +516,7 @@ public class UiBuMain : UiInterface
 				goodValue = (System.Array.IndexOf(indexTrackList, shape) == -1);
 			}
 			indexTrackList[colors] = shape;
-			int count = Random.Range(mQuantityMin, mQuantityMax);
+			int count = Random.Range(mQuantityMin, mQuantityMax + 1);
 			mBugTypeList[colors] = new BuBugTypeDescription(shape, -1, count);
 			UtDebug.Log("bug count: " + count);
 			// First pass, all shapes, no distractors
@@ -554,7 +554,7 @@ public class UiBuMain : UiInterface
 				goodValue = (System.Array.IndexOf(indexTrackList, color) == -1);
 			}
 			indexTrackList[colors] = color;
-			int count = Random.Range(mQuantityMin, mQuantityMax);
+			int count = Random.Range(mQuantityMin, mQuantityMax + 1);
 			mBugTypeList[colors] = new BuBugTypeDescription(-1, color, count);
 			UtDebug.Log("bug count: " + count);
 			// First pass, all shapes, no distractors
@@ -587,7 +587,7 @@ public class UiBuMain : UiInterface
 			}
 			indexTrackList[colors] = shape;
 			int colorindex = Random.Range(0,5);
-			int count = Random.Range(mQuantityMin, mQuantityMax);
+			int count = Random.Range(mQuantityMin, mQuantityMax + 1);
 			mBugTypeList[colors] = new BuBugTypeDescription(shape, colorindex, count);
 			UtDebug.Log("bug count: " + count);
 			// First pass, all shapes, no distractors
@@ -1008,7 +1008,10 @@ public class UiBuMain : UiInterface
 	{	// Allow the player to skip the animations and audio for the lesson intro
 		// Stop audio
 		UtDebug.Log("intro VO interrupted");
+		mPlayingIntro = false;
 		SnChannel.StopPool ("VO_Pool");
+		DisableClickShield();
+		PlayRoundInstructions();
 		// start idle timer
 		mIdleTimer.Start();
 	} // end SkipIntro()

@@ -11,6 +11,7 @@ public class UiCodeDB : UiInterface
   bool mCodeEarned = false;
 
   UiItem mTxtJumpStarCount;   
+  string mTxtJumpStarCountTemplate;
   UiItem mTxtJumpStarCongrats;    
   UiItem mTxtJumpStarMessage; 
   UiItem mTxtJumpStarUnlockedFirstTime;   
@@ -25,6 +26,7 @@ public class UiCodeDB : UiInterface
     mLessonMenu = (LhLessonMenu) GameObject.Find("PfLearningHouse").GetComponent("LhLessonMenu");
     
     mTxtJumpStarCount = FindItem( "TxtJumpStarCount" );
+    mTxtJumpStarCountTemplate = mTxtJumpStarCount.GetText();
     mTxtJumpStarCongrats = FindItem( "TxtJumpStarCongrats" );
     mTxtJumpStarMessage = FindItem( "TxtJumpStarMessage" );
     mTxtJumpStarUnlockedFirstTime = FindItem( "TxtJumpStarUnlockedFirstTime" );
@@ -62,9 +64,9 @@ public class UiCodeDB : UiInterface
       if ( PresentData.pInstance.Index < mLessonMenu._StarsToUnlockCode )
       {
         // generic reward message. (not enough rewards to get secret code)
-        if ( mTxtJumpStarCount.GetText().IndexOf("XX") != -1 ) 
+        if ( mTxtJumpStarCountTemplate.IndexOf("XX") != -1 ) 
         {
-          string  starCountText = mTxtJumpStarCount.GetText().Replace( "XX", PresentData.pInstance.Index.ToString() );
+          string  starCountText = mTxtJumpStarCountTemplate.Replace( "XX", PresentData.pInstance.Index.ToString() );
           if ( PresentData.pInstance.Index != 1 )
           {
             starCountText += "s";
@@ -100,6 +102,7 @@ public class UiCodeDB : UiInterface
       mTxtJumpStarCodeFirstTime.SetVisibility(false);
       mTxtJumpStarUnlocked.SetVisibility(false);  
       mTxtJumpStarCode.SetVisibility(false);      
+      mCodeEarned = false;
       SnChannel.StopPool("VO_Pool");
       Input.ResetInputAxes();
     }

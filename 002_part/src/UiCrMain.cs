@@ -88,6 +88,7 @@ public class UiCrMain : UiInterface
 	
 	private AudioClip[] mCurrentPromptVOs;
 	private Dictionary<string, int> mAnswers;
+	private Dictionary<string, CmRK> mAnswerRKs;
 	private bool mIsGameOver;
 	
 	//------------------------------------------------------------------------
@@ -237,6 +238,7 @@ public class UiCrMain : UiInterface
 		mContent = (CmMCManyToMany)mCM.GetContent<CmMCManyToMany>(2, true, "MCContentMany", audio_actors, img_sizes, selection_args);
 		
 		mAnswers = new Dictionary<string, int>();
+		mAnswerRKs = new Dictionary<string, CmRK>();
 		
 		mAnsweredQuestions = 0;
 		mCurrentPromptVOs = new AudioClip[4];
@@ -266,6 +268,7 @@ public class UiCrMain : UiInterface
 			    file_name = mContent.pGroupList[i].pAnswerList[j].pVo[audio_actors[0]][0];
 				item.SetName(file_name);
 				mAnswers.Add(file_name, i);
+				mAnswerRKs.Add(file_name, answer.pRK);
 				char_items[i*2+j] = item;
 				item.SetInteractive(false);
 				
@@ -457,7 +460,7 @@ public class UiCrMain : UiInterface
 	public override void ProcessMouseDown(UiItem item)
     {
     	string itemName = item.GetName();
-		base.ProcessClicked(item);
+		base.ProcessMouseDown(item);
 		
 		UtDebug.Log("item name: "+itemName);
 		
@@ -717,6 +720,9 @@ public class UiCrMain : UiInterface
 								}
 								DropDragItemAtBaloon();
 						    	break;
+							default:
+								dropItemBack();
+								break;
 						}
 					}
 		        }
@@ -754,7 +760,7 @@ public class UiCrMain : UiInterface
     	mAnsweredQuestions++;
     	if (bIsCorrect)
     	{
-    		mCM.SetResultSuccess(mContent.pGroupList[0].pAnswerList[0].pRK);
+    		mCM.SetResultSuccess(mAnswerRKs[mDragItem.FindChildItemAt(0).GetName()]);
     		mCorrectAnswers++;
 			SnChannel.Play(_CorrectSFX, "SFX_Pool", true , this.gameObject);
 			SnChannel.Play(_WinVO, "VO_Pool", true , this.gameObject);
@@ -763,7 +769,7 @@ public class UiCrMain : UiInterface
 			mHighlightItem.SetTexture(_BasketTextures[0]);
 		}else
 		{
-			mCM.SetResultFailure(mContent.pGroupList[0].pAnswerList[0].pRK);
+			mCM.SetResultFailure(mAnswerRKs[mDragItem.FindChildItemAt(0).GetName()]);
 			SnChannel.Play(_WrongSFX, "SFX_Pool", true , this.gameObject);
 			int vo = UnityEngine.Random.Range(0, _LoseVOs.Length);
 			SnChannel.Play(_LoseVOs[vo], "VO_Pool", true , this.gameObject);

@@ -223,10 +223,6 @@ public class UiInterface : MonoBehaviour
         if (current >= 0)
         {
             _Items.RemoveAt(current);
-            if (current < inIndex)
-            {
-                inIndex--;
-            }
         }
         _Items.Insert(Mathf.Min(inIndex, _Items.Count), inItem);
         inItem.SetOwner(this, null);

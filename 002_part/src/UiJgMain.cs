@@ -466,7 +466,7 @@ public class UiJgMain : UiInterface
     public override void ProcessMouseDown(UiItem item)
     {
         mIdleMgr.ResetIdles();
-        base.ProcessClicked(item);
+        base.ProcessMouseDown(item);
 
         string l_strItemName = item.GetName();
 

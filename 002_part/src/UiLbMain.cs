@@ -502,7 +502,7 @@ public class UiLbMain : UiInterface
 
     public override void ProcessMouseDown(UiItem item)
     {
-        base.ProcessClicked(item);
+        base.ProcessMouseDown(item);
 
         mIdleMgr.ResetIdles();
 

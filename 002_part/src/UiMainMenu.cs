@@ -40,7 +40,7 @@ public class UiMainMenu : UiInterface
 						
 						PopExitPrompt();
 				}
-				if (LhGameManager.pInstance.pNotificationsAvailable && IsVisible()) {
+				if (LhGameManager.pInstance.pNotificationsAvailable && IsVisible() && mLessonMenu.CanAcessMenuItems) {
 						LhGameManager.pInstance.pNotificationsAvailable = false;
 						ProcessClicked(mBtnNews);
 				}

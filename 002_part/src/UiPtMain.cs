@@ -581,7 +581,7 @@ public class UiPtMain : UiInterface
             {
                 StopSpeakerAnim();
             }
-            else if (SnUtility.SafeClipCompare(sndEvent.mClip, _LongIntroVO))
+            else if (mPlayingIntro && SnUtility.SafeClipCompare(sndEvent.mClip, _LongIntroVO))
             {
                 UtDebug.Log("intro VO ended");
 

@@ -406,11 +406,15 @@ public class UiSqMain : UiInterface
 	public override void ProcessHoverExit( UiItem item )
 	{
 		base.ProcessHoverExit( item );
+		if( mSavedTexture != null )
+		{
+			item.SetTexture( mSavedTexture );
+		}
 	}
 	
 	public override void ProcessMouseDown( UiItem item )
 	{
-		base.ProcessClicked( item );
+		base.ProcessMouseDown( item );
 		
 		ResetIdleTimer();
 		PlayCrabAnim();

@@ -65,6 +65,11 @@ public class SqTests : EngineTest
         Assert.True(Prompted(1));
 
         UiItem tile = Item("SqSrcSlot1"), slot = SlotOf(1);
+        Texture still = tile.GetTexture();
+        Mouse(At(tile), false);
+        Assert.NotSame(still, tile.GetTexture());
+        Mouse(Away, false);
+        Assert.Same(still, tile.GetTexture());
         Vector2 home = tile.GetAnchorOffset();
         Drag(tile, At(slot));
         Assert.False(tile.IsVisible());
