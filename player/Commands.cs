@@ -24,9 +24,11 @@ public class Commands
             Application.Quit();
             return;
         }
-        if (verb == "wait" && words.Length == 2)
+        float seconds;
+        if (verb == "wait" && words.Length == 2
+            && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
         {
-            Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+            Host.Run(seconds);
             return;
         }
         if (verb == "key" && words.Length == 2)

@@ -78,9 +78,9 @@ public static class HubLevel
         lm._CardMasteredTex = Kit.Tex("LhCardMastered");
         lm._CardNormalTex = Kit.Tex("LhCardNormal");
         lm._CardParticles = Kit.Obj("PfLhCardParticles", new Vector3(0f, 0f, 7f));
-        lm._CardParticles.AddComponent<ParticleEmitter>();
+        lm._CardParticles.AddComponent<EllipsoidParticleEmitter>();
         lm._PresentParticles = Kit.Obj("PfLhPresentParticles", new Vector3(3f, 2f, 7f));
-        lm._PresentParticles.AddComponent<ParticleEmitter>();
+        lm._PresentParticles.AddComponent<EllipsoidParticleEmitter>();
 
         // Active from the start (so that its Start has run before an award), out of sight behind the camera.
         GameObject present = Kit.Obj("PfLhPresent", new Vector3(0f, 0f, -100f));
@@ -199,7 +199,7 @@ public static class HubLevel
             new GameObject("PfShowObjectStats").AddComponent<ShowObjectStats>();
         }
         GameObject sparkle = Kit.Obj("PfTestSparkle", Vector3.zero, null, true);
-        sparkle.AddComponent<ParticleEmitter>();
+        sparkle.AddComponent<EllipsoidParticleEmitter>();
         TestEmitter emitter = new GameObject("PfTestEmitter").AddComponent<TestEmitter>();
         emitter.particle = new Transform[] { sparkle.transform };
         emitter.sound = Kit.Clip("SfxTestEmitter");
