@@ -328,7 +328,7 @@ public class AvPartAssets : UnityEngine.MonoBehaviour
             UtTable mt = GetInstance().mMasterTables["tnAvatarMaster"];
             if (mt != null)
             {
-                int foundIndx = mt.FindRecord((int)0, mt.GetFieldIndex("tfPart"), inPartName);
+                int foundIndx = mt.FindRecord(0, mt.GetFieldIndex("tfPart"), inPartName);
                 if (foundIndx != -1)
                     return mt.GetRecord(foundIndx);
             }

@@ -222,7 +222,7 @@ public class BuBugBehavior : MonoBehaviour
             {
                 mBugSteps = UnityEngine.Random.Range(30, 200);
                 mBugRotationStep = UnityEngine.Random.Range(5.0f, 30.0f);
-                mBugRotation = (float)UnityEngine.Random.Range(0.0f, 360.0f);
+                mBugRotation = UnityEngine.Random.Range(0.0f, 360.0f);
                 mBugSpeed = UnityEngine.Random.Range(BUG_SPEED_MIN, BUG_SPEED_MAX);
                 mBugRotate = true;
                 mBugRotationCount = 0.0f;

@@ -103,7 +103,7 @@ public class BuColorShapeBug
             {
                 mBugSteps = Random.Range(30, 200);
                 mBugRotationStep = Random.Range(5.0f, 30.0f);
-                mBugRotation = (float)Random.Range(0.0f, 360.0f);
+                mBugRotation = Random.Range(0.0f, 360.0f);
                 mBugSpeed = Random.Range(0.015f, 0.05f);
                 mBugRotate = true;
                 mBugRotationCount = 0.0f;

@@ -35,8 +35,8 @@ public class CnDucky : CnBase
 			
 			ItemBehavior._ID = i;
 			
-			Texture texture = (Texture)mAssets.Load(((CmDisplayArea)tempList[j]).pImage["85x85"]);
-			AudioClip ac = (AudioClip)mAssets.Load(((CmDisplayArea)tempList[j]).pVo["Host"][0]);
+			Texture texture = (Texture)mAssets.Load(tempList[j].pImage["85x85"]);
+			AudioClip ac = (AudioClip)mAssets.Load(tempList[j].pVo["Host"][0]);
 
 			ItemBehavior.AddContent(tempList[j], texture, ac);
 			ItemBehavior.AddSFX(_SndRollover, _SndFlip, _SndExitScreen);

@@ -47,8 +47,8 @@ public class CnDuckyBehavior : CnBaseItemBehavior
 	{
 		mLeaving = false;
 		mPairID = inContent.pPairID;
-		mContentVOName = ((CmDisplayArea)inContent).pVo["Host"][0];
-		mContentTextureName = ((CmDisplayArea)inContent).pImage["85x85"];
+		mContentVOName = inContent.pVo["Host"][0];
+		mContentTextureName = inContent.pImage["85x85"];
 		mContentTexture = inTexture;
 		mContentVoClip = inVO;
 		

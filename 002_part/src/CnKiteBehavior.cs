@@ -49,8 +49,8 @@ public class CnKiteBehavior : CnBaseItemBehavior
 	{
 		mLeaving = false;
 		mPairID = inContent.pPairID;
-		mContentVOName = ((CmDisplayArea)inContent).pVo["Host"][0];
-		mContentTextureName = ((CmDisplayArea)inContent).pImage["85x85"];
+		mContentVOName = inContent.pVo["Host"][0];
+		mContentTextureName = inContent.pImage["85x85"];
 		mContentTexture = inTexture;
 		mContentVoClip = inVO;
 		

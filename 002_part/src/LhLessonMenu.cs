@@ -939,7 +939,7 @@ public class LhLessonMenu : MonoBehaviour
         Vector3 startPos3 = _MainCamera.ScreenToWorldPoint(new Vector3(start.x, start.y, 8));
         Vector3 endPos3 = _MainCamera.ScreenToWorldPoint(new Vector3(end.x, end.y, 8));
 
-        float dist = (float)(endPos3.x - startPos3.x);  
+        float dist = endPos3.x - startPos3.x;  
         
         if (dist != 0)
         {

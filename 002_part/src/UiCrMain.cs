@@ -235,7 +235,7 @@ public class UiCrMain : UiInterface
 			{"AllowDups", true}
 		};
 		
-		mContent = (CmMCManyToMany)mCM.GetContent<CmMCManyToMany>(2, true, "MCContentMany", audio_actors, img_sizes, selection_args);
+		mContent = mCM.GetContent<CmMCManyToMany>(2, true, "MCContentMany", audio_actors, img_sizes, selection_args);
 		
 		mAnswers = new Dictionary<string, int>();
 		mAnswerRKs = new Dictionary<string, CmRK>();
@@ -898,13 +898,13 @@ public class UiCrMain : UiInterface
 	
 	private void EnableClickShield()
 	{
-		InsertItemAt((UiItem)mClickShield, GetNumItems());
+		InsertItemAt(mClickShield, GetNumItems());
 		mToolbarInterface.SetInteractive(false);
 	}
 	
 	private void DisableClickShield()
 	{
-		RemoveItem((UiItem)mClickShield);
+		RemoveItem(mClickShield);
 		mToolbarInterface.SetInteractive(true);
 	}
 	

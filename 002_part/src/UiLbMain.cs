@@ -191,14 +191,14 @@ public class UiLbMain : UiInterface
         string[] qParams = new string[] {
             "Host"
         };
-        CmBasicContent q = (CmBasicContent) mCM.GetContent<CmBasicContent>(1, false, "BasicContent", qParams, qaParams);
+        CmBasicContent q = mCM.GetContent<CmBasicContent>(1, false, "BasicContent", qParams, qaParams);
         mCMRK = q.pBasicList[0].pRK;
 
         string lTableId =
             (string)q.pBasicList[0].pParamList["PuzzleGroup"];
 
         mContentTable =
-            mContentFile[lTableId as string];
+            mContentFile[lTableId];
 
         mContentIndex =
             UnityEngine.Random.Range(0, mContentTable.GetRecordCount());

@@ -20,7 +20,7 @@ public class UiMainMenu : UiInterface
     {
         base.Initialize();
         mLessonMenu = GameObject.Find("PfLearningHouse").GetComponent<LhLessonMenu>();
-        mToolbarInterface = (UiLearningHouse)GameObject.Find("PfLearningHouseUi").GetComponent<UiLearningHouse>();
+        mToolbarInterface = GameObject.Find("PfLearningHouseUi").GetComponent<UiLearningHouse>();
         mBtnBack = mToolbarInterface.FindItem("XsBtnBack");
         mBtnNormalMode = FindItem("NormalMode");
         mBtnRandomMode = FindItem("RandomMode");
@@ -50,7 +50,7 @@ public class UiMainMenu : UiInterface
 				
 				if(_Visible && !_ExitDB._Visible) {
 						
-						UiLearningHouse learningHouseUI = (UiLearningHouse)GameObject.Find("PfLearningHouseUi").GetComponent<UiLearningHouse>();
+						UiLearningHouse learningHouseUI = GameObject.Find("PfLearningHouseUi").GetComponent<UiLearningHouse>();
 						if( learningHouseUI != null )
 								learningHouseUI.DisplaySellScreen(gameObject, "ExitPromptCallBack",string.Empty,"QUIT");
 						
@@ -131,7 +131,7 @@ public class UiMainMenu : UiInterface
         }
 				else if (item == mBtnFullVersion)
 				{
-						UiLearningHouse learningHouseUI = ( UiLearningHouse ) GameObject.Find( "PfLearningHouseUi" ).GetComponent< UiLearningHouse >( );
+						UiLearningHouse learningHouseUI = GameObject.Find( "PfLearningHouseUi" ).GetComponent< UiLearningHouse >( );
 
 						if( learningHouseUI != null )
 								learningHouseUI.DisplaySellScreen(null, string.Empty,string.Empty,string.Empty);

@@ -172,7 +172,7 @@ public class UiPnAnimal : UiInterface {
 			
 			UiAnim2D indicatorItem = (UiAnim2D)FindItem(indicatorBaseName + (idx + 1));
 			
-			Texture tex = (Texture) mAssets.Load(((Dictionary<string,string>) ((CmDisplayArea) mCMarkContent.pGroupList[0].pAnswerList[0]).pImage)["85x85"]);
+			Texture tex = (Texture) mAssets.Load(mCMarkContent.pGroupList[0].pAnswerList[0].pImage["85x85"]);
 		
 			UiItem tileImageItem = AddItem(tex, contentOffsetX[idx], contentOffsetY, 10);
 			RemoveItem(tileImageItem);
@@ -311,14 +311,14 @@ public class UiPnAnimal : UiInterface {
 		int index = mCurrentContent[rand];
 		mCurrentContent.RemoveAt(rand);
 		
-		Texture tex = (Texture) mAssets.Load(((Dictionary<string,string>) ((CmDisplayArea) mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[index]).pImage)["85x85"]);
+		Texture tex = (Texture) mAssets.Load(mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[index].pImage["85x85"]);
 		if (tex == null) {
-			UtDebug.LogWarning("Texture not found in bundle: " + ((Dictionary<string,string>) ((CmDisplayArea) mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[index]).pImage)["85x85"]);
+			UtDebug.LogWarning("Texture not found in bundle: " + mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[index].pImage["85x85"]);
 		}
 		
-		AudioClip voClip = (AudioClip) mAssets.Load(((List<string>) ((Dictionary<string,CmStringList>) ((CmDisplayArea) mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[index]).pVo)["Host"])[0]);
+		AudioClip voClip = (AudioClip) mAssets.Load(mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[index].pVo["Host"][0]);
 		if (voClip == null) {
-			UtDebug.LogWarning("voclip not found in bundle: " + ((List<string>) ((Dictionary<string,CmStringList>) ((CmDisplayArea) mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[index]).pVo)["Host"])[0]);
+			UtDebug.LogWarning("voclip not found in bundle: " + mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[index].pVo["Host"][0]);
 		}
 		
 		return new PnAnimalContentAsset(tex, voClip);
@@ -332,7 +332,7 @@ public class UiPnAnimal : UiInterface {
 		int index = 0;
 		for (; 
 			index < mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList.Count && 
-				((Dictionary<string,string>) ((CmDisplayArea) mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[index]).pImage)["85x85"] != tex.name; 
+				mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[index].pImage["85x85"] != tex.name; 
 			++index);
 		if (index >= mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList.Count) {
 			UtDebug.LogError("Error: content texture not found");
@@ -355,8 +355,8 @@ public class UiPnAnimal : UiInterface {
 		
 		mDisplayArea.SetText(mCMarkContent.pGroupList[mCurrentQuestionNum].pDisplayArea.pText[0]);
 
-		mQuestionPromptVO = (AudioClip) mAssets.Load(((List<string>) ((Dictionary<string,CmStringList>) mCMarkContent.pGroupList[mCurrentQuestionNum].pPrompt.pAudio)["Host"])[0]);
-		mDisplayAreaVO = (AudioClip) mAssets.Load(((List<string>) ((Dictionary<string,CmStringList>) mCMarkContent.pGroupList[mCurrentQuestionNum].pDisplayArea.pVo)["Host"])[1]);
+		mQuestionPromptVO = (AudioClip) mAssets.Load(mCMarkContent.pGroupList[mCurrentQuestionNum].pPrompt.pAudio["Host"][0]);
+		mDisplayAreaVO = (AudioClip) mAssets.Load(mCMarkContent.pGroupList[mCurrentQuestionNum].pDisplayArea.pVo["Host"][1]);
 		
 		PlayQuestion();
 	}	
@@ -370,7 +370,7 @@ public class UiPnAnimal : UiInterface {
 		if (mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[contentIndex].pbCorrect) {
 			//Trace correct answer (i.e. no wrong buttons)
 			if (mNumTimesQuestionAnswered == 0) {
-				mCM.SetResultSuccess(((CmDisplayArea) mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[0]).pRK);
+				mCM.SetResultSuccess(mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[0].pRK);
 			}
 			answerItem.Play(0);
 			
@@ -398,7 +398,7 @@ public class UiPnAnimal : UiInterface {
 		else {
 			//Trace incorrect answer (clicked a wrong button)
 			if (mNumTimesQuestionAnswered == 0) {
-				mCM.SetResultFailure(((CmDisplayArea) mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[0]).pRK);
+				mCM.SetResultFailure(mCMarkContent.pGroupList[mCurrentQuestionNum].pAnswerList[0].pRK);
 			}
 			answerItem.Play(1);
 			int randIndex = mRand.Next(0, _WrongVOs.Length);

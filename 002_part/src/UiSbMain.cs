@@ -219,7 +219,7 @@ public class UiSbMain : UiInterface
     else if ( name == "XsBtnHelp" )
     {
       // play help audio queue
-      int randomHelp = (int) Random.Range( 0, _HelpVOs.Length );
+      int randomHelp = Random.Range( 0, _HelpVOs.Length );
       SnChannel.Play( _HelpVOs[ randomHelp ], "VO_Pool", true );
     }
     else if ( name == "XsBtnBack" )
@@ -298,7 +298,7 @@ public class UiSbMain : UiInterface
       }
       else if ( SnUtility.SafeClipCompare( sndEvent.mClip, _CorrectSFX ) )
       {
-        int randomCorrect = (int) Random.Range( 0, _CorrectVOs.Length );
+        int randomCorrect = Random.Range( 0, _CorrectVOs.Length );
         mCurrentCorrectVO = _CorrectVOs[ randomCorrect ];
         SnChannel.Play( mCurrentCorrectVO, "VO_Pool", true, gameObject );
       }
@@ -314,7 +314,7 @@ public class UiSbMain : UiInterface
         if ( mWrongAnswerCounter == 0 )
         {
           // first and last wrong answer plays one of two vo queues
-          int randomFirstWrong = (int) Random.Range( 0, _FirstWrongVOs.Length );
+          int randomFirstWrong = Random.Range( 0, _FirstWrongVOs.Length );
           SnChannel.Play( _FirstWrongVOs[ randomFirstWrong ], "VO_Pool", true, gameObject );
         }
         else if ( mWrongAnswerCounter == 1 )
@@ -324,13 +324,13 @@ public class UiSbMain : UiInterface
           mMenu.SetSelectedItem( tile );
 
           // second wrong answer has one voiceover queue
-          int randomSecondWrong = (int) Random.Range( 0, _SecondWrongVOs.Length );
+          int randomSecondWrong = Random.Range( 0, _SecondWrongVOs.Length );
           SnChannel.Play( _SecondWrongVOs[ randomSecondWrong ], "VO_Pool", true, gameObject );
         }
         else if ( mWrongAnswerCounter == 2 )
         {
           // first and last wrong answer plays one of two vo queues
-          int randomThirdWrong = (int) Random.Range( 0, _ThirdWrongVOs.Length );
+          int randomThirdWrong = Random.Range( 0, _ThirdWrongVOs.Length );
           SnChannel.Play( _ThirdWrongVOs[ randomThirdWrong ], "VO_Pool", true, gameObject );
         }
 

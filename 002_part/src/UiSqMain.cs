@@ -278,13 +278,13 @@ public class UiSqMain : UiInterface
 		}
 		
 		mItemVOs = new AudioClip[mSequence.pSeq.Count];
-		mPromptVO = ( AudioClip )mAssets.Load(((List<string>)mSequence.pPrompt.pAudio["Host"])[0] );
+		mPromptVO = ( AudioClip )mAssets.Load(mSequence.pPrompt.pAudio["Host"][0] );
 		
 		for( int i = 0; i < mSequence.pSeq.Count; ++i )
 		{
-			CmSeqItem item = ( CmSeqItem )mSequence.pSeq[i];
+			CmSeqItem item = mSequence.pSeq[i];
 			
-			mItemVOs[i] = ( AudioClip )mAssets.Load( ((List<string>)item.pVo["Host"])[0] );
+			mItemVOs[i] = ( AudioClip )mAssets.Load( item.pVo["Host"][0] );
 			
 			if( item.pDisplayType == CmSeqItem.slotType.DIST )
 			{

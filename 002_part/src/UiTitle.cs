@@ -27,7 +27,7 @@ public class UiTitle : UiInterface
         mAniMOL1 = FindItem("AniMagicOfLearning1");
 		mAniMOL2 = FindItem("AniMagicOfLearning2" );
 		mAniMOL2.SetVisibility(true);
-        mMainMenu = (UiMainMenu)GameObject.Find("PfUiMainMenu").GetComponent<UiMainMenu>();
+        mMainMenu = GameObject.Find("PfUiMainMenu").GetComponent<UiMainMenu>();
 
 			SocialGameNetwork.Init();
     }
