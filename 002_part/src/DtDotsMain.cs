@@ -405,7 +405,7 @@ public class DtDotsMain : MonoBehaviour {
       UtDebug.Log("HelpBtn");
       mIdleMgr.ResetIdles();
       int randItem = UnityEngine.Random.Range (0, _HelpVOs.Length);
-      AudioClip vo = _HelpVOs[randItem] as AudioClip;
+      AudioClip vo = _HelpVOs[randItem];
       SnChannel.Play(vo, "VO_Pool", -10, false, this.gameObject);
     } else if (itemName == "XsBtnBack")
     {

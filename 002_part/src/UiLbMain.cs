@@ -431,8 +431,7 @@ public class UiLbMain : UiInterface
 
     Texture FindItemTexture( string strName )
     {
-        Texture texture = (Texture)this.mAssetBundle.Load( strName, typeof(Texture) );
-        return texture;
+        return (Texture)this.mAssetBundle.Load( strName, typeof(Texture) );
     }
 
     AudioClip FindItemVO( string strName )

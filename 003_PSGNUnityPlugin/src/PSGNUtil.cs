@@ -10,13 +10,9 @@ namespace PSGNUnityPlugin {
 	public class PSGNUtil {
 		public static string CreateValuesString(IDictionary<string, object> valuesDict) {
 			
-			string sendResult = null;
-			
 			IDictionary<string, string> buff = PrepareValues (valuesDict);
 			
-			sendResult = Json.Serialize (buff);		
-			
-			return sendResult;
+			return Json.Serialize (buff);
 		}
 
 		private static IDictionary<string, string> PrepareValues(IDictionary<string, object> valuesDict) {

@@ -57,8 +57,7 @@ namespace UnityEngine
         // The copy of an asset such as a Material or a Mesh: a shallow field copy.
         internal virtual Object CloneAsset()
         {
-            Object copy = (Object)MemberwiseClone();
-            return copy;
+            return (Object)MemberwiseClone();
         }
 
         public static Object Instantiate(Object inOriginal)
