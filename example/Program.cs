@@ -47,7 +47,7 @@ public static class Program
         AvPart.Style face = head.GetDefaultStyle();
         Console.WriteLine("Hair style " + hairStyle._Name + ": texture " + hairStyle.pTextures[0].name + ", icon " + spiky.pIcon.name);
         Vector3[] offsets = face.pxOffsets;
-        Console.WriteLine("Head style " + face._Name + ": offsets " + (offsets == null ? "none" : offsets[0] + " " + offsets[1]));
+        Console.WriteLine("Head style " + face._Name + ": offsets " + (offsets == null ? "none" : offsets[AvPart.Style.EYES_OFFSET_INDEX] + " " + offsets[AvPart.Style.MOUTH_OFFSET_INDEX]));
         hairStyle.SaveStyleToAvatar("Hair");
         face.SaveStyleToAvatar("Head");
         face.SaveOffsetToAvatar("Head");

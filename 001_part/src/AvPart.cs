@@ -448,11 +448,11 @@ public partial class AvPart
                                 _Offsets = new Vector3[2];
                                 if (eyeTexture != null)
                                 {
-                                    _Offsets[0] = new Vector3(eyeTexture.OffsetX.Value, eyeTexture.OffsetY.Value, 0);
+                                    _Offsets[EYES_OFFSET_INDEX] = new Vector3(eyeTexture.OffsetX.Value, eyeTexture.OffsetY.Value, 0);
                                 }
                                 if (mouthTexture != null)
                                 {
-                                    _Offsets[1] = new Vector3(mouthTexture.OffsetX.Value, mouthTexture.OffsetY.Value, 0);
+                                    _Offsets[MOUTH_OFFSET_INDEX] = new Vector3(mouthTexture.OffsetX.Value, mouthTexture.OffsetY.Value, 0);
                                 }
                                 return _Offsets;
                             }

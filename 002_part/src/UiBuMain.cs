@@ -512,7 +512,7 @@ public class UiBuMain : UiInterface
 			bool goodValue = false;
 			while (!goodValue)
 			{
-				shape = Random.Range(0,5);
+				shape = Random.Range(0, NUM_COLORS);
 				goodValue = (System.Array.IndexOf(indexTrackList, shape) == -1);
 			}
 			indexTrackList[colors] = shape;
@@ -523,7 +523,7 @@ public class UiBuMain : UiInterface
 			int colorRand = 1;
 			for (size = 0; size < count; size++)
 			{
-				colorRand = Random.Range(0,5); // same color, different shape
+				colorRand = Random.Range(0, NUM_SHAPES); // same color, different shape
 				mBugsInPlay.Add(CreateBug(shape, colorRand, mBugsInPlay.Count));
 			}
 		} // end for()
@@ -550,7 +550,7 @@ public class UiBuMain : UiInterface
 			bool goodValue = false;
 			while (!goodValue)
 			{
-				color = Random.Range(0,5);
+				color = Random.Range(0, NUM_SHAPES);
 				goodValue = (System.Array.IndexOf(indexTrackList, color) == -1);
 			}
 			indexTrackList[colors] = color;
@@ -561,7 +561,7 @@ public class UiBuMain : UiInterface
 			int shapeRand = 1;
 			for (size = 0; size < count; size++)
 			{
-				shapeRand = Random.Range(0,5); // different color, same shape
+				shapeRand = Random.Range(0, NUM_COLORS); // different color, same shape
 				mBugsInPlay.Add( CreateBug(shapeRand, color, mBugsInPlay.Count));
 			}
 		} // end for()
@@ -582,11 +582,11 @@ public class UiBuMain : UiInterface
 			bool goodValue = false;
 			while (!goodValue)
 			{
-				shape = Random.Range(0,5);
+				shape = Random.Range(0, NUM_COLORS);
 				goodValue = (System.Array.IndexOf(indexTrackList, shape) == -1);
 			}
 			indexTrackList[colors] = shape;
-			int colorindex = Random.Range(0,5);
+			int colorindex = Random.Range(0, NUM_SHAPES);
 			int count = Random.Range(mQuantityMin, mQuantityMax + 1);
 			mBugTypeList[colors] = new BuBugTypeDescription(shape, colorindex, count);
 			UtDebug.Log("bug count: " + count);
