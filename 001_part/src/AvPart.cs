@@ -1277,24 +1277,24 @@ public partial class AvPart
                             if (zGeo._Prefab == null)
                             {
                                 string[] zBundleIDs = zGeo._Name.Split('/');
-                                string measureName = string.Empty;
+                                string zAssetName = string.Empty;
                                 AssetBundle zBundle = null;
                                 if (pVariationRecord != null)
                                 {
                                     zBundle = (AssetBundle)RsResourceManager.Load(DATA_LOCATION + zBundleIDs[0]);
-                                    measureName = zBundleIDs[1];
+                                    zAssetName = zBundleIDs[1];
                                 }
                                 else
                                 {
                                     zBundle = CoBundleLoader.FindBundle(zBundleIDs[0] + "/" + zBundleIDs[1]);
-                                    measureName = zBundleIDs[2];
+                                    zAssetName = zBundleIDs[2];
                                 }
                                 if (zBundle != null)
                                 {
-                                    zGeo._Prefab = (Transform) zBundle.Load(measureName, typeof(Transform));
+                                    zGeo._Prefab = (Transform) zBundle.Load(zAssetName, typeof(Transform));
                                     if (zGeo._Prefab == null)
                                     {
-                                        Debug.LogError("ERROR: GEO NOT LOADED: " + measureName);
+                                        Debug.LogError("ERROR: GEO NOT LOADED: " + zAssetName);
                                         return null;
                                     }
                                 }

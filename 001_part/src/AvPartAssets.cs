@@ -269,9 +269,9 @@ public class AvPartAssets : UnityEngine.MonoBehaviour
                                         string tableStyleName = (string)prec["tfStyles"];
                                         if (tableStyleName != null)
                                         {
-                                            UtTable touttable = mMasterTables[tableStyleName];
-                                            if (touttable != null)
-                                                aVar.pStyleListRec = new UtTable.Record(touttable, 0);
+                                            UtTable styleListTable = mMasterTables[tableStyleName];
+                                            if (styleListTable != null)
+                                                aVar.pStyleListRec = new UtTable.Record(styleListTable, 0);
                                         }
                                     }
                                 }
@@ -286,9 +286,9 @@ public class AvPartAssets : UnityEngine.MonoBehaviour
                             string tableName = (string)rec["tfTable"];
                             if (tableName != null)
                             {
-                                UtTable touttable = mMasterTables[tableName];
-                                if (touttable != null)
-                                    ssc.pStyleListRec = new UtTable.Record(touttable, 0);
+                                UtTable styleListTable = mMasterTables[tableName];
+                                if (styleListTable != null)
+                                    ssc.pStyleListRec = new UtTable.Record(styleListTable, 0);
                             }
                         }
                     }

@@ -130,9 +130,9 @@ public class CnBase : MonoBehaviour
 
     public void ContentFileReady()
     {
-       string[] floors = new string[] { "85x85" };
-       string[] floors2 = new string[] { "Host" };
-        mContent = mCM.GetContent<CmMCOneToOne>(4, true, "MCContentOneToOne", floors2, floors, null);
+       string[] imageSizes = new string[] { "85x85" };
+       string[] actors = new string[] { "Host" };
+        mContent = mCM.GetContent<CmMCOneToOne>(4, true, "MCContentOneToOne", actors, imageSizes, null);
 
 		mPromptVoNames = mContent.pPairList[0].pPrompt.pAudio["Host"];
 		

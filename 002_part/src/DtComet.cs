@@ -141,9 +141,9 @@ public class DtComet : MonoBehaviour {
     pNumVertices = 0;
     mLineRenderer = (LineRenderer)mLR[mCurLR].GetComponent(typeof(LineRenderer));
 
-    float x = 248f/255f;
-    float y = 1.0f;
-    float z = 208f/255f;
-    mLineRenderer.SetColors(new Color(x,y,z,1.0f), new Color(x,y,z,1.0f));
+    float r = 248f/255f;
+    float g = 1.0f;
+    float b = 208f/255f;
+    mLineRenderer.SetColors(new Color(r,g,b,1.0f), new Color(r,g,b,1.0f));
   }
 }

@@ -244,8 +244,8 @@ public class DtDotsMain : MonoBehaviour {
       mToolbarInterface.SetVisibility(true);
       RsResourceManager.DestroyLoadScreen();
 
-      SnIChannel sfxChannel = SnChannel.Play(_BackgroundMusic, "Music_Pool", true);
-      sfxChannel.pAudioSource.loop = true;
+      SnIChannel musicChannel = SnChannel.Play(_BackgroundMusic, "Music_Pool", true);
+      musicChannel.pAudioSource.loop = true;
     
       mIntro = true;
       

@@ -830,9 +830,9 @@ public class LhLessonMenu : MonoBehaviour
     private LhMagicHat CreateNewHat(int ActIndex, int startPos, bool enableHat)
     {
         //get the position to start
-        float mCenterX = _HatMarkerStart.transform.position.x + (HAT_SPACING * MAX_HATS / 2.0f);
+        float centerX = _HatMarkerStart.transform.position.x + (HAT_SPACING * MAX_HATS / 2.0f);
 
-        Vector3 newPos = new Vector3(mCenterX,
+        Vector3 newPos = new Vector3(centerX,
                                     _HatMarkerStart.transform.position.y,
                                     _HatMarkerStart.transform.position.z);
 

@@ -71,10 +71,10 @@ public class SrStoryBookAnimation : MonoBehaviour
 		animation.clip.AddEvent(animationEvent3);
 
 		
-		UiSrStoryRetell interFave = (UiSrStoryRetell)GameObject.Find("PfUiSrStoryRetell").GetComponent("UiSrStoryRetell");
-		if (interFave != null)
+		UiSrStoryRetell defaultInterface = (UiSrStoryRetell)GameObject.Find("PfUiSrStoryRetell").GetComponent("UiSrStoryRetell");
+		if (defaultInterface != null)
 		{
-			interFave.enabled = false;
+			defaultInterface.enabled = false;
 		}
 		mInterface = (UiSrStoryRetell)GameObject.Find("PfUiSrStoryRetellAndriod").GetComponent("UiSrStoryRetell");
 		_fingerSwipe._MessageObj = mInterface.gameObject;
@@ -155,10 +155,10 @@ public class SrStoryBookAnimation : MonoBehaviour
 	
 	private void ReadContent()
 	{
-		string[] blobIndicators = { "85x85" };
-		string[] tables = { "Host" };
+		string[] imageSizes = { "85x85" };
+		string[] actors = { "Host" };
 		
-		CmBasicContent contentStory = mCM.GetContent<CmBasicContent>(1, false, "BasicContent", tables, blobIndicators, null );
+		CmBasicContent contentStory = mCM.GetContent<CmBasicContent>(1, false, "BasicContent", actors, imageSizes, null );
 		mCMRK = contentStory.pBasicList[0].pRK;
 		foreach(KeyValuePair<string, object> kvpair in contentStory.pBasicList[0].pParamList)
 		{

@@ -27,10 +27,10 @@ public class StarSign : MonoBehaviour {
             _TextObj = GameObject.Find(_TextObjName).transform;
         }
 
-        Texture2D text = new Texture2D(64, 64, TextureFormat.ARGB32, false);
-        text.name = "numberTexture";
+        Texture2D texture = new Texture2D(64, 64, TextureFormat.ARGB32, false);
+        texture.name = "numberTexture";
 
-        mNumberBMP = new GrBitmap(text, true, Color.yellow);
+        mNumberBMP = new GrBitmap(texture, true, Color.yellow);
 
         UtUtilities.SetObjectTexture(gameObject, 0, mNumberBMP._Texture);
 	}

@@ -499,6 +499,44 @@ public class UiBuMain : UiInterface
 	
 	private void ChooseColors()
 	{
+		int color = 0;
+		int colors, size;
+		mBugTypeList = new BuBugTypeDescription[mNumberOfTypes];
+		int[] indexTrackList = new int[mNumberOfTypes];
+		for (int k = 0; k < mNumberOfTypes; k++)
+		{
+			indexTrackList[k] = -1;
+		}
+		for (colors = 0; colors < mNumberOfTypes; colors++)
+		{
+			bool goodValue = false;
+			while (!goodValue)
+			{
+				color = Random.Range(0, NUM_COLORS);
+				goodValue = (System.Array.IndexOf(indexTrackList, color) == -1);
+			}
+			indexTrackList[colors] = color;
+			int count = Random.Range(mQuantityMin, mQuantityMax + 1);
+			mBugTypeList[colors] = new BuBugTypeDescription(color, -1, count);
+			UtDebug.Log("bug count: " + count);
+			// First pass, all shapes, no distractors
+			int shapeRand = 1;
+			for (size = 0; size < count; size++)
+			{
+				shapeRand = Random.Range(0, NUM_SHAPES); // same color, different shape
+				mBugsInPlay.Add(CreateBug(color, shapeRand, mBugsInPlay.Count));
+			}
+		} // end for()
+	
+	} // end ChooseColors()
+	
+	public bool IsPaused()
+    {
+        return UiExitGameDB.mIsExitGameDBVisible;
+    }
+	
+	private void ChooseShapes()
+	{
 		int shape = 0;
 		int colors, size;
 		mBugTypeList = new BuBugTypeDescription[mNumberOfTypes];
@@ -512,30 +550,24 @@ public class UiBuMain : UiInterface
 			bool goodValue = false;
 			while (!goodValue)
 			{
-				shape = Random.Range(0, NUM_COLORS);
+				shape = Random.Range(0, NUM_SHAPES);
 				goodValue = (System.Array.IndexOf(indexTrackList, shape) == -1);
 			}
 			indexTrackList[colors] = shape;
 			int count = Random.Range(mQuantityMin, mQuantityMax + 1);
-			mBugTypeList[colors] = new BuBugTypeDescription(shape, -1, count);
+			mBugTypeList[colors] = new BuBugTypeDescription(-1, shape, count);
 			UtDebug.Log("bug count: " + count);
 			// First pass, all shapes, no distractors
 			int colorRand = 1;
 			for (size = 0; size < count; size++)
 			{
-				colorRand = Random.Range(0, NUM_SHAPES); // same color, different shape
-				mBugsInPlay.Add(CreateBug(shape, colorRand, mBugsInPlay.Count));
+				colorRand = Random.Range(0, NUM_COLORS); // different color, same shape
+				mBugsInPlay.Add( CreateBug(colorRand, shape, mBugsInPlay.Count));
 			}
 		} // end for()
+	} // end ChooseShapes()
 	
-	} // end ChooseColors()
-	
-	public bool IsPaused()
-    {
-        return UiExitGameDB.mIsExitGameDBVisible;
-    }
-	
-	private void ChooseShapes()
+	private void ChooseColorShapes()
 	{
 		int color = 0;
 		int colors, size;
@@ -550,50 +582,18 @@ public class UiBuMain : UiInterface
 			bool goodValue = false;
 			while (!goodValue)
 			{
-				color = Random.Range(0, NUM_SHAPES);
+				color = Random.Range(0, NUM_COLORS);
 				goodValue = (System.Array.IndexOf(indexTrackList, color) == -1);
 			}
 			indexTrackList[colors] = color;
+			int shapeIndex = Random.Range(0, NUM_SHAPES);
 			int count = Random.Range(mQuantityMin, mQuantityMax + 1);
-			mBugTypeList[colors] = new BuBugTypeDescription(-1, color, count);
-			UtDebug.Log("bug count: " + count);
-			// First pass, all shapes, no distractors
-			int shapeRand = 1;
-			for (size = 0; size < count; size++)
-			{
-				shapeRand = Random.Range(0, NUM_COLORS); // different color, same shape
-				mBugsInPlay.Add( CreateBug(shapeRand, color, mBugsInPlay.Count));
-			}
-		} // end for()
-	} // end ChooseShapes()
-	
-	private void ChooseColorShapes()
-	{
-		int shape = 0;
-		int colors, size;
-		mBugTypeList = new BuBugTypeDescription[mNumberOfTypes];
-		int[] indexTrackList = new int[mNumberOfTypes];
-		for (int k = 0; k < mNumberOfTypes; k++)
-		{
-			indexTrackList[k] = -1;
-		}
-		for (colors = 0; colors < mNumberOfTypes; colors++)
-		{
-			bool goodValue = false;
-			while (!goodValue)
-			{
-				shape = Random.Range(0, NUM_COLORS);
-				goodValue = (System.Array.IndexOf(indexTrackList, shape) == -1);
-			}
-			indexTrackList[colors] = shape;
-			int colorindex = Random.Range(0, NUM_SHAPES);
-			int count = Random.Range(mQuantityMin, mQuantityMax + 1);
-			mBugTypeList[colors] = new BuBugTypeDescription(shape, colorindex, count);
+			mBugTypeList[colors] = new BuBugTypeDescription(color, shapeIndex, count);
 			UtDebug.Log("bug count: " + count);
 			// First pass, all shapes, no distractors
 			for (size = 0; size < count; size++)
 			{
-				mBugsInPlay.Add( CreateBug(shape, colorindex, mBugsInPlay.Count));
+				mBugsInPlay.Add( CreateBug(color, shapeIndex, mBugsInPlay.Count));
 			}
 		} // end for()
 		
@@ -609,9 +609,9 @@ public class UiBuMain : UiInterface
 		
 		for (int i = 0; i < mDistracters; i++)
 		{
-			int shape = Random.Range(0, NUM_SHAPES);		// Random number from 0-4 - what shape for distractor
 			int color = Random.Range(0, NUM_COLORS);		// Random number from 0-4 - what color for distractor
-			mBugsInPlay.Add(CreateBug(shape,color,mBugsInPlay.Count));
+			int shape = Random.Range(0, NUM_SHAPES);		// Random number from 0-4 - what shape for distractor
+			mBugsInPlay.Add(CreateBug(color,shape,mBugsInPlay.Count));
 		}
 		
 	}

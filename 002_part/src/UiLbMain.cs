@@ -185,13 +185,13 @@ public class UiLbMain : UiInterface
 
     void ReadItemContent()
     {
-        string[] qaParams = new string[] {
+        string[] imageSizes = new string[] {
             "85x85"
         };
-        string[] qParams = new string[] {
+        string[] actors = new string[] {
             "Host"
         };
-        CmBasicContent q = mCM.GetContent<CmBasicContent>(1, false, "BasicContent", qParams, qaParams);
+        CmBasicContent q = mCM.GetContent<CmBasicContent>(1, false, "BasicContent", actors, imageSizes);
         mCMRK = q.pBasicList[0].pRK;
 
         string lTableId =
@@ -890,22 +890,22 @@ public class UiLbMain : UiInterface
 
     void RearrangeAllItemsIntoCorrectLunchBoxes()
     {
-        List<UiItem> lawBoxItems = new List<UiItem>();
+        List<UiItem> lunchBoxItems = new List<UiItem>();
         for (int i = 0; i < mLunchBoxSlotItems.Length; ++i)
         {
-            lawBoxItems.Add(mLunchBoxSlotItems[i]);
+            lunchBoxItems.Add(mLunchBoxSlotItems[i]);
             mLunchBoxSlotItems[i] = null;
         }
 
         for (int i = 0; i < mLunchBoxSlotItems.Length; ++i)
         {
-            int lawBoxIndex = 0;
-            while (lawBoxIndex < lawBoxItems.Count && lawBoxItems[lawBoxIndex].GetName() != mCurrentContent[i])
+            int lunchBoxIndex = 0;
+            while (lunchBoxIndex < lunchBoxItems.Count && lunchBoxItems[lunchBoxIndex].GetName() != mCurrentContent[i])
             {
-                lawBoxIndex++;
+                lunchBoxIndex++;
             }
-            mLunchBoxSlotItems[i] = lawBoxItems[lawBoxIndex];
-            lawBoxItems.RemoveAt(lawBoxIndex);
+            mLunchBoxSlotItems[i] = lunchBoxItems[lunchBoxIndex];
+            lunchBoxItems.RemoveAt(lunchBoxIndex);
             mLunchBoxSlotItems[i].SetPosition(mLunchBoxSlotRowPositions[i].x, mLunchBoxSlotRowPositions[i].y);
         }
 

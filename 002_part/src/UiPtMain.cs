@@ -248,9 +248,9 @@ public class UiPtMain : UiInterface
 				}
 				while (index == savedPet);
 				
-				GameObject newBox = (GameObject)Instantiate(_PetTypesList[index], new Vector3(-11.1f + (j * 7.4f), 4.5f - (i * 7.4f), 12f), _PetTypesList[index].transform.rotation);
-                newBox.name += k;
-				PtPetBehavior mp = (PtPetBehavior)newBox.GetComponent("PtPetBehavior");
+				GameObject newPet = (GameObject)Instantiate(_PetTypesList[index], new Vector3(-11.1f + (j * 7.4f), 4.5f - (i * 7.4f), 12f), _PetTypesList[index].transform.rotation);
+                newPet.name += k;
+				PtPetBehavior mp = (PtPetBehavior)newPet.GetComponent("PtPetBehavior");
 				mp.PtMain = this;
 				mp.petId = k;
                 mp.boxObj = box;
@@ -277,8 +277,8 @@ public class UiPtMain : UiInterface
 
     public void hiliteValidBoxes(int petId)
     {
-		int mPetX = petId % 4;
-		int mPetY = petId / 4;
+		int petX = petId % 4;
+		int petY = petId / 4;
 		
 		for(int i = 0; i < 3; i++)
 		{
@@ -289,25 +289,25 @@ public class UiPtMain : UiInterface
                 switch (mLastDirection)
                 {
                     case "L":
-                        if (j < mPetX)
+                        if (j < petX)
                         {
                             valid = true;
                         }
                         break;
                     case "R":
-                        if (j > mPetX)
+                        if (j > petX)
                         {
                             valid = true;
                         }
                         break;
                     case "U":
-                        if (i < mPetY)
+                        if (i < petY)
                         {
                             valid = true;
                         }
                         break;
                     case "D":
-                        if (i > mPetY)
+                        if (i > petY)
                         {
                             valid = true;
                         }
@@ -353,37 +353,37 @@ public class UiPtMain : UiInterface
 		}
 		else
 		{
-            int mPetX = petId % 4;
-            int mPetY = petId / 4;
+            int petX = petId % 4;
+            int petY = petId / 4;
 
             bool valid = false;
 
             if (questionStarted)
             {
-                this.mPetX = mLastProcessedPet.petId % 4;
-                this.mPetY = mLastProcessedPet.petId / 4;
+                mPetX = mLastProcessedPet.petId % 4;
+                mPetY = mLastProcessedPet.petId / 4;
                 switch (mLastDirection)
                 {
                     case "L":
-                        if (mPetX < this.mPetX)
+                        if (petX < mPetX)
                         {
                             valid = true;
                         }
                         break;
                     case "R":
-                        if (mPetX > this.mPetX)
+                        if (petX > mPetX)
                         {
                             valid = true;
                         }
                         break;
                     case "U":
-                        if (mPetY < this.mPetY)
+                        if (petY < mPetY)
                         {
                             valid = true;
                         }
                         break;
                     case "D":
-                        if (mPetY > this.mPetY)
+                        if (petY > mPetY)
                         {
                             valid = true;
                         }
@@ -392,11 +392,11 @@ public class UiPtMain : UiInterface
             }
 
 			this.mPetId = petId;
-			this.mPetX = mPetX;
-			this.mPetY = mPetY;
+			mPetX = petX;
+			mPetY = petY;
 			mPresentX = petWithPresent % 4;
 			mPresentY = petWithPresent / 4;
-			UtDebug.Log("PROCESS DIR " + this.mPetX + ", " + this.mPetY + "  " + mPresentX + ", " + mPresentY);
+			UtDebug.Log("PROCESS DIR " + mPetX + ", " + mPetY + "  " + mPresentX + ", " + mPresentY);
 			
 			// First Click
 			if(!questionStarted)
@@ -433,32 +433,32 @@ public class UiPtMain : UiInterface
 	private void AnalyzePresentLocation()
 	{
 		// Determine Correct Snap
-		int mPetX = mLastProcessedPet.petId % 4;
-		int mPetY = mLastProcessedPet.petId / 4;
+		int petX = mLastProcessedPet.petId % 4;
+		int petY = mLastProcessedPet.petId / 4;
 
         mMouse.animation.wrapMode = WrapMode.Once;
-		if(mPetX > mPresentX)
+		if(petX > mPresentX)
 		{
             mCurrentMouseVO = _LeftVO;
 			SnChannel.Play(_LeftVO, "VO_Pool", true, this.gameObject);
 			mMouse.animation.Play("Left");
             mLastDirection = "L";
 		}
-		else if(mPetX < mPresentX)
+		else if(petX < mPresentX)
 		{
             mCurrentMouseVO = _RightVO;
 			SnChannel.Play(_RightVO, "VO_Pool", true, this.gameObject);
 			mMouse.animation.Play("Right");
             mLastDirection = "R";
 		}
-		else if (mPetY > mPresentY)
+		else if (petY > mPresentY)
 		{
             mCurrentMouseVO = _AboveVO;
 			SnChannel.Play(_AboveVO, "VO_Pool", true, this.gameObject);
 			mMouse.animation.Play("Up");
             mLastDirection = "U";
 		}
-		else if (mPetY < mPresentY)
+		else if (petY < mPresentY)
 		{
             mCurrentMouseVO = _BelowVO;
 			mMouse.animation.Play("Down");
