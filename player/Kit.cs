@@ -71,10 +71,10 @@ public static class Kit
         Animation a = inObject.AddComponent<Animation>();
         a.clips = System.Array.ConvertAll(inClips, c =>
         {
-            string[] nl = c.Split(':');
+            string[] parts = c.Split(':');
             Object clip;
-            if (!sAssets.TryGetValue("anim:" + inObject.name + ":" + nl[0], out clip))
-                sAssets["anim:" + inObject.name + ":" + nl[0]] = clip = new AnimationClip(nl[0], float.Parse(nl[1], System.Globalization.CultureInfo.InvariantCulture));
+            if (!sAssets.TryGetValue("anim:" + inObject.name + ":" + parts[0], out clip))
+                sAssets["anim:" + inObject.name + ":" + parts[0]] = clip = new AnimationClip(parts[0], float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
             return (AnimationClip)clip;
         });
         a.clip = a.clips.Length > 0 ? a.clips[0] : null;

@@ -209,7 +209,7 @@ namespace UnityEngine
             {
                 foreach (Component c in mComponents.ToArray())
                 {
-                    if (c is MonoBehaviour && !c.mDestroyed && Host.Invoke(c, inMethodName, inValue, true))
+                    if (c is MonoBehaviour && !c.mDestroyed && Host.Invoke(c, inMethodName, inValue))
                         received = true;
                 }
             }

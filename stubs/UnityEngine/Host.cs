@@ -116,7 +116,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in sBehaviours.ToArray())
             {
                 if (Runs(mb))
-                    Invoke(mb, inMessage, inValue, false);
+                    Invoke(mb, inMessage, inValue);
             }
         }
 
@@ -197,12 +197,12 @@ namespace UnityEngine
             if (!inBehaviour.mAwoken)
             {
                 inBehaviour.mAwoken = true;
-                Invoke(inBehaviour, "Awake", null, false);
+                Invoke(inBehaviour, "Awake", null);
             }
             if (inBehaviour.mEnabled && !inBehaviour.mOnEnableDone && inBehaviour.gameObject.activeInHierarchy)
             {
                 inBehaviour.mOnEnableDone = true;
-                Invoke(inBehaviour, "OnEnable", null, false);
+                Invoke(inBehaviour, "OnEnable", null);
             }
         }
 
@@ -211,7 +211,7 @@ namespace UnityEngine
             if (!inBehaviour.mOnEnableDone)
                 return;
             inBehaviour.mOnEnableDone = false;
-            Invoke(inBehaviour, "OnDisable", null, false);
+            Invoke(inBehaviour, "OnDisable", null);
         }
 
         internal static List<GameObject> CollectActiveTree(GameObject inRoot)
@@ -310,7 +310,7 @@ namespace UnityEngine
         }
 
         // Calls the method by name, as a message; false when the component has none.
-        internal static bool Invoke(Component inTarget, string inName, object inValue, bool inPassValue)
+        internal static bool Invoke(Component inTarget, string inName, object inValue)
         {
             MethodInfo m = FindMethod(inTarget.GetType(), inName, inValue);
             if (m == null)
@@ -496,7 +496,7 @@ namespace UnityEngine
             if (mb != null)
             {
                 if (mb.mAwoken)
-                    Invoke(mb, "OnDestroy", null, false);
+                    Invoke(mb, "OnDestroy", null);
                 sCoroutines.RemoveAll(r => r.mOwner == mb);
                 sBehaviours.Remove(mb);
             }
@@ -547,7 +547,7 @@ namespace UnityEngine
                     if (Runs(mb) && !mb.mStarted)
                     {
                         mb.mStarted = true;
-                        Invoke(mb, "Start", null, false);
+                        Invoke(mb, "Start", null);
                     }
                 }
                 CallAll(all, "FixedUpdate");
@@ -589,7 +589,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in inBehaviours)
             {
                 if (Runs(mb) && mb.mStarted)
-                    Invoke(mb, inMessage, null, false);
+                    Invoke(mb, inMessage, null);
             }
         }
 
@@ -639,7 +639,7 @@ namespace UnityEngine
             {
                 MonoBehaviour mb = c as MonoBehaviour;
                 if (mb != null && Runs(mb))
-                    Invoke(mb, inMessage, null, false);
+                    Invoke(mb, inMessage, null);
             }
         }
     }

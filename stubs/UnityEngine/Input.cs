@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input: the mouse, keys and touch count that the host sets for the next frame
-// (Host.SetMouse, Host.PressKey). A held mouse button is one touch, as on the game's Android devices.
+// (Host.SetMouse, Host.SetKey). A held mouse button is one touch, as on the game's Android devices.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -13,7 +13,7 @@ public class ContentTests : EngineTest
         private void ItemReady() { mHeard.Add("ItemReady"); }
     }
 
-    private static readonly string[] Host = { "Host" };
+    private static readonly string[] Actors = { "Host" };
     private static readonly string[] Small = { "85x85" };
 
     // As a game does: InitCM, then (in its ready message) the first item.
@@ -40,7 +40,7 @@ public class ContentTests : EngineTest
     [Fact]
     public void EachContentTypeIsBuiltFromTheContentFile()
     {
-        CmBasicItem basic = Load("Basic").GetContent<CmBasicContent>(1, false, "BasicContent", Host, new[] { "525x394" }).pBasicList[0];
+        CmBasicItem basic = Load("Basic").GetContent<CmBasicContent>(1, false, "BasicContent", Actors, new[] { "525x394" }).pBasicList[0];
         Assert.Equal("Dt1", basic.pRK.pKey);
         Assert.Equal("DtPrompt", basic.pPrompt.pAudio["Host"][0]);
         Assert.Equal("Star", (string)basic.pParamList["CoordSet"]);
@@ -50,7 +50,7 @@ public class ContentTests : EngineTest
         Assert.Equal(new[] { "Host" }, image.pVo.Keys);
         Assert.Equal("ContentJgA", image.pImage["525x394"]);
 
-        CmMCOneToOne pairs = Load("OneToOne").GetContent<CmMCOneToOne>(2, true, "MCContentOneToOne", Host, Small, null);
+        CmMCOneToOne pairs = Load("OneToOne").GetContent<CmMCOneToOne>(2, true, "MCContentOneToOne", Actors, Small, null);
         Assert.Equal(2, pairs.pPairList.Length);
         Assert.Equal("CnMatch", pairs.pPairList[0].pPrompt.pAudio["Host"][1]);
         Assert.Equal(4, pairs.pPairList[0].pMatchContent.pPairID);
@@ -59,7 +59,7 @@ public class ContentTests : EngineTest
         Assert.Equal("Cn2", pairs.pPairList[1].pMatchContent.pRK.pKey);
 
         Dictionary<string, object> selection = new Dictionary<string, object> { { "UseDisplay", true }, { "NumCorrect", 1 }, { "NumDistract", 2 }, { "AllowDups", false } };
-        CmQuestionItem group = Load("Many").GetContent<CmMCManyToMany>(1, true, "MCContentMany", Host, Small, selection).pGroupList[0];
+        CmQuestionItem group = Load("Many").GetContent<CmMCManyToMany>(1, true, "MCContentMany", Actors, Small, selection).pGroupList[0];
         Assert.Equal("PnFind", group.pPrompt.pAudio["Host"][0]);
         Assert.Equal("B", group.pDisplayArea.pText[0]);
         Assert.Equal("VoBee", group.pDisplayArea.pVo["Host"][1]);
@@ -68,7 +68,7 @@ public class ContentTests : EngineTest
         Assert.Equal("Pn1", group.pAnswerList[0].pRK.pKey);
 
         Dictionary<string, object> maxLength = new Dictionary<string, object> { { "MaxSeqLength", 2 } };
-        CmSequence sequence = Load("Seq").GetContent<CmSeqContent>(1, false, "SeqContent", Host, new[] { "50x50" }, maxLength).pSeqList[0];
+        CmSequence sequence = Load("Seq").GetContent<CmSeqContent>(1, false, "SeqContent", Actors, new[] { "50x50" }, maxLength).pSeqList[0];
         Assert.Equal("SqPrompt", sequence.pPrompt.pAudio["Host"][0]);
         Assert.Equal(new[] { CmSeqItem.slotType.INFORMATION, CmSeqItem.slotType.DIST }, sequence.pSeq.ConvertAll(s => s.pDisplayType));
         Assert.Equal("B", sequence.pSeq[1].pText[0]);
@@ -85,7 +85,7 @@ public class ContentTests : EngineTest
         {
             if (i > 0)
                 cm.LoadContentFile("ItemReady");
-            keys.Add(cm.GetContent<CmBasicContent>(1, false, "BasicContent", Host, Small).pBasicList[0].pRK.pKey);
+            keys.Add(cm.GetContent<CmBasicContent>(1, false, "BasicContent", Actors, Small).pBasicList[0].pRK.pKey);
         }
         Assert.Equal(6, receiver.mHeard.FindAll(m => m == "ItemReady").Count);
         List<string> first = keys.GetRange(0, 3), second = keys.GetRange(3, 3);

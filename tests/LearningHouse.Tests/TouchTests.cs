@@ -1,4 +1,4 @@
-// Touch input, swipes, bitmaps and rays.
+// Touch input, swipes and bitmaps.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

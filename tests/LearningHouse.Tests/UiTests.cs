@@ -5,7 +5,7 @@ using Xunit;
 
 public class UiTests : EngineTest
 {
-    public class Screen1 : UiInterface
+    public class RecordingScreen : UiInterface
     {
         public List<string> mHeard = new List<string>();
 
@@ -16,7 +16,7 @@ public class UiTests : EngineTest
         public override void EndColorBlendTo(UiItem inItem) { mHeard.Add("blended:" + inItem.GetName()); }
     }
 
-    public class Opener : Screen1
+    public class Opener : RecordingScreen
     {
         public UiInterface mNext;
 
@@ -69,7 +69,7 @@ public class UiTests : EngineTest
         UiItem label = Button("Label", 10, 10);
         box.AddChildItem(label);
         label.SetInteractive(false);
-        Screen1 ui = NewScreen<Screen1>("Ui", tile, box);
+        RecordingScreen ui = NewScreen<RecordingScreen>("Ui", tile, box);
 
         Mouse(50, 25, false);
         Mouse(50, 25, true);
@@ -85,9 +85,9 @@ public class UiTests : EngineTest
     [Fact]
     public void ExclusiveNewerAndProcessedInputKeepOtherInterfacesOut()
     {
-        Screen1 under = NewScreen<Screen1>("Under", Button("Under", 0, 0));
+        RecordingScreen under = NewScreen<RecordingScreen>("Under", Button("Under", 0, 0));
         Opener opener = NewScreen<Opener>("Opener", Button("Open", 0, 0));
-        Screen1 next = NewScreen<Screen1>("Next", Button("Next", 0, 0));
+        RecordingScreen next = NewScreen<RecordingScreen>("Next", Button("Next", 0, 0));
         next._Visible = false;
         opener.mNext = next;
         opener.SetExclusive(under);
@@ -109,7 +109,7 @@ public class UiTests : EngineTest
     {
         UiButton a = Button("A", 0, 0);
         UiButton b = Button("B", 0, 0);
-        Screen1 ui = NewScreen<Screen1>("Ui", a, b);
+        RecordingScreen ui = NewScreen<RecordingScreen>("Ui", a, b);
         ui.InsertItemAt(a, ui.GetNumItems());
         Assert.Equal(2, ui.GetNumItems());
         Mouse(50, 25, true);
